@@ -1,0 +1,951 @@
+/*
+ * Turns XML element nodes from a project file into control objects and attaches them to the
+ * numbered windows of the Project. Each element loader takes one node and a window ID, and only
+ * proceeds for IDs 1 to 101 whose window getWindow returns. It then makes two passes over the
+ * child elements: the first reads the number element, creates the object and registers it with the
+ * window under that key when the key is 1 to 32, and the second copies the remaining child values
+ * onto that same object. Because registration comes before the values are filled in, the window
+ * holds a reference that is completed in place. Any exception is passed with a method label and
+ * its message to WB.NotifyAboutError instead of propagating, and the inverter loaders share one
+ * WB.Victron object that the port loader creates on first use.
+ */
+using System;
+using System.Xml;
+
+using System.Drawing;
+
+using System.Windows.Forms;
+
+
+namespace JalnoNia
+{
+    public partial class Project
+    {
+        #region Private Load Methods
+
+        /// <summary>
+        /// Builds a CRegulator from a regulator element. Every setting is a byte read with
+        /// Convert.ToByte, so a value outside 0 to 255, or non-numeric or empty text, throws. That
+        /// ends the loop and leaves the already registered regulator only partly set.
+        /// </summary>
+        private void LoadRegulator(XmlNode node, int WinID)
+        {
+            // key stays 0 and s stays null when the element has no RNr child, which makes the
+            // second pass below do nothing.
+            int key = 0;
+            CRegulator s = null;
+
+            try
+            {
+                // Both the ID range and the window's existence are checked, so a node for an
+                // unknown window is skipped silently, with no error report.
+                if ((WinID >= 1 && WinID <= 101) == true && getWindow(WinID) != null)
+                {
+                    // With several RNr children, each one creates a new regulator and registers
+                    // it, but only the last is kept in s and receives the settings.
+                    foreach (XmlNode tnode in node.ChildNodes)
+                    {
+                        switch (tnode.Name)
+                        {
+                            case "RNr":
+                                // Convert.ToInt32 throws on empty or non-numeric text, which ends
+                                // the whole node through the outer catch before anything is
+                                // registered.
+                                key = Convert.ToInt32(tnode.InnerXml);
+                                s = new CRegulator();
+                                // A key above 32 still leaves key > 0, so the regulator is filled
+                                // in below but is not attached to any window; a key of 0 or less
+                                // skips the filling.
+                                if (key >= 1 && key <= 32)
+                                {
+                                    getWindow(WinID).addRegulator(key, s);
+                                }
+                                break;
+                        }
+                    }
+
+                    // The second pass walks the same children again, so settings may appear before
+                    // or after RNr in the file.
+                    if (key > 0 && s != null)
+                    {
+                        foreach (XmlNode tnode in node.ChildNodes)
+                        {
+                            // Child elements with other names fall through the switch and are
+                            // ignored; a repeated name overwrites the earlier value, so the last
+                            // occurrence wins.
+                            switch (tnode.Name)
+                            {
+                                case "Temp_Tollerans":
+                                    s.Temp_Tollerans = Convert.ToByte(tnode.InnerXml);
+                                    break;
+
+                                // Each input comes as a dataID and dataPort pair of bytes; this
+                                // method only stores them on the regulator.
+                                case "InBOILERdataID":
+                                    s.InBOILERdataID = Convert.ToByte(tnode.InnerXml);
+                                    break;
+                                case "InBOILERdataPort":
+                                    s.InBOILERdataPort = Convert.ToByte(tnode.InnerXml);
+                                    break;
+                                // InBOILERmintemp is the one setting here that is not an ID and
+                                // port pair; it goes to InBOILER_MIN_TEMP as a byte.
+                                case "InBOILERmintemp":
+                                    s.InBOILER_MIN_TEMP = Convert.ToByte(tnode.InnerXml);
+                                    break;
+
+                                case "InCURRENT_TEMPdataID":
+                                    s.InCURRENT_TEMPdataID = Convert.ToByte(tnode.InnerXml);
+                                    break;
+                                case "InCURRENT_TEMPdataPort":
+                                    s.InCURRENT_TEMPdataPort = Convert.ToByte(tnode.InnerXml);
+                                    break;
+
+                                case "InDAY_TEMPdataID":
+                                    s.InDAY_TEMPdataID = Convert.ToByte(tnode.InnerXml);
+                                    break;
+                                case "InDAY_TEMPdataPort":
+                                    s.InDAY_TEMPdataPort = Convert.ToByte(tnode.InnerXml);
+                                    break;
+                                case "InDAY_TEMP_STEPdataID":
+                                    s.InDAY_TEMP_STEPdataID = Convert.ToByte(tnode.InnerXml);
+                                    break;
+                                case "InDAY_TEMP_STEPdataPort":
+                                    s.InDAY_TEMP_STEPdataPort = Convert.ToByte(tnode.InnerXml);
+                                    break;
+
+                                case "InNIGHT_TEMPdataID":
+                                    s.InNIGHT_TEMPdataID = Convert.ToByte(tnode.InnerXml);
+                                    break;
+                                case "InNIGHT_TEMPdataPort":
+                                    s.InNIGHT_TEMPdataPort = Convert.ToByte(tnode.InnerXml);
+                                    break;
+                                case "InNIGHT_TEMP_STEPdataID":
+                                    s.InNIGHT_TEMP_STEPdataID = Convert.ToByte(tnode.InnerXml);
+                                    break;
+                                case "InNIGHT_TEMP_STEPdataPort":
+                                    s.InNIGHT_TEMP_STEPdataPort = Convert.ToByte(tnode.InnerXml);
+                                    break;
+
+                                case "InNIGHT_INTERVALLdataID":
+                                    s.InNIGHT_INTERVALLdataID = Convert.ToByte(tnode.InnerXml);
+                                    break;
+                                case "InNIGHT_INTERVALLdataPort":
+                                    s.InNIGHT_INTERVALLdataPort = Convert.ToByte(tnode.InnerXml);
+                                    break;
+
+                                case "InNIGHT_MODEdataID":
+                                    s.InNIGHT_MODEdataID = Convert.ToByte(tnode.InnerXml);
+                                    break;
+                                case "InNIGHT_MODEdataPort":
+                                    s.InNIGHT_MODEdataPort = Convert.ToByte(tnode.InnerXml);
+                                    break;
+
+                                case "InDAY_MODEdataID":
+                                    s.InDAY_MODEdataID = Convert.ToByte(tnode.InnerXml);
+                                    break;
+                                case "InDAY_MODEdataPort":
+                                    s.InDAY_MODEdataPort = Convert.ToByte(tnode.InnerXml);
+                                    break;
+
+                                case "InAUTO_MODEdataID":
+                                    s.InAUTO_MODEdataID = Convert.ToByte(tnode.InnerXml);
+                                    break;
+                                case "InAUTO_MODEdataPort":
+                                    s.InAUTO_MODEdataPort = Convert.ToByte(tnode.InnerXml);
+                                    break;
+
+                                case "UtHEATERdataID":
+                                    s.UtHEATERdataID = Convert.ToByte(tnode.InnerXml);
+                                    break;
+                                case "UtHEATERdataPort":
+                                    s.UtHEATERdataPort = Convert.ToByte(tnode.InnerXml);
+                                    // SetDataToSend gets whatever UtHEATERdataID holds at this
+                                    // moment, so UtHEATERdataID must come before UtHEATERdataPort
+                                    // in the file for the pair to match. Example: ID 4 followed by
+                                    // Port 2 gives SetDataToSend(4, 2, 0).
+                                    WB.SetDataToSend(s.UtHEATERdataID, s.UtHEATERdataPort, 0);
+                                    break;
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                // This catch covers both passes, so one bad value stops all later children of this
+                // node, while loading of other nodes goes on.
+                WB.NotifyAboutError("Project.LoadRegulator", ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Builds a CValueTextImgSettings with up to eight texts, two image names, colours, a font
+        /// and a position. Almost every field is guarded against empty text, so an empty element
+        /// leaves the default in place. Each colour also has its own try block, so a bad colour is
+        /// reported without ending the node.
+        /// </summary>
+        private void LoadValueTextSettings(XmlNode node, int WinID)
+        {
+            int key = 0;
+            // R, G and B are shared by both colour cases; each case assigns all three before using
+            // them.
+            byte R, G, B;
+            CValueTextImgSettings s = null;
+
+            try
+            {
+                if ((WinID >= 1 && WinID <= 101) == true && getWindow(WinID) != null)
+                {
+                    foreach (XmlNode tnode in node.ChildNodes)
+                    {
+                        switch (tnode.Name)
+                        {
+                            case "VTSNr":
+                                key = Convert.ToInt32(tnode.InnerXml);
+                                s = new CValueTextImgSettings();
+                                if (key >= 1 && key <= 32)
+                                {
+                                    getWindow(WinID).addValueTextImgSettings(key, s);
+                                }
+                                break;
+                        }
+                    }
+
+                    // Runs only when an VTSNr element was found; the same key and range rules as
+                    // the regulator loader apply.
+                    if (key > 0 && s != null)
+                    {
+                        foreach (XmlNode tnode in node.ChildNodes)
+                        {
+                            switch (tnode.Name)
+                            {
+                                // A Name element is recognised but has no effect in this loader.
+                                case "Name":
+
+                                    break;
+                                // Empty Text elements are skipped and keep the object's existing
+                                // value; non-empty ones pass through
+                                // WB.StringCompensate_SingelANDToDoubleAND before being stored.
+                                // InnerXml returns markup, so an escaped character in the file
+                                // arrives in its escaped form.
+                                case "Text1":
+                                    if (tnode.InnerXml != "")
+                                        s.Text1 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                    break;
+                                case "Text2":
+                                    if (tnode.InnerXml != "")
+                                        s.Text2 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                    break;
+                                case "Text3":
+                                    if (tnode.InnerXml != "")
+                                        s.Text3 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                    break;
+                                case "Text4":
+                                    if (tnode.InnerXml != "")
+                                        s.Text4 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                    break;
+                                case "Text5":
+                                    if (tnode.InnerXml != "")
+                                        s.Text5 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                    break;
+                                case "Text6":
+                                    if (tnode.InnerXml != "")
+                                        s.Text6 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                    break;
+                                case "Text7":
+                                    if (tnode.InnerXml != "")
+                                        s.Text7 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                    break;
+                                case "Text8":
+                                    if (tnode.InnerXml != "")
+                                        s.Text8 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                    break;
+                                // NedtrycktID is a byte, so a value above 255 throws and ends the
+                                // node through the outer catch.
+                                case "NedtrycktID":
+                                    if (tnode.InnerXml != "")
+                                        s.NedtrycktID = Convert.ToByte(tnode.InnerXml);
+                                    break;
+                                // Image entries are stored as raw strings; nothing here loads or
+                                // checks the files.
+                                case "Img":
+                                    if (tnode.InnerXml != "")
+                                        s.LeftImageStr = tnode.InnerXml;
+                                    break;
+                                case "Img2":
+                                    if (tnode.InnerXml != "")
+                                        s.RightImageStr = tnode.InnerXml;
+                                    break;
+                                // Colour channels are read by position, not by element name: the
+                                // first three children are taken as red, green and blue. Fewer
+                                // than three children, or a value outside 0 to 255, throws.
+                                // Example: children 255, 128 and 0 give an opaque orange, since
+                                // FromArgb with three arguments sets alpha to 255.
+                                case "BackColor":
+                                    try
+                                    {
+                                        R = Convert.ToByte(tnode.ChildNodes[0].InnerXml);
+                                        G = Convert.ToByte(tnode.ChildNodes[1].InnerXml);
+                                        B = Convert.ToByte(tnode.ChildNodes[2].InnerXml);
+
+                                        s.BackColor = Color.FromArgb(R, G, B);
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        // This inner catch reports the error and then continues
+                                        // with the next child, unlike a failure anywhere else in
+                                        // the node.
+                                        WB.NotifyAboutError("Project.LoadValueTextImgSettings.BackColor", ex.Message);
+                                    }
+                                    break;
+                                // The element is named FrontColor and sets ForeColor; the same
+                                // positional channel rule applies.
+                                case "FrontColor":
+                                    try
+                                    {
+                                        R = Convert.ToByte(tnode.ChildNodes[0].InnerXml);
+                                        G = Convert.ToByte(tnode.ChildNodes[1].InnerXml);
+                                        B = Convert.ToByte(tnode.ChildNodes[2].InnerXml);
+
+                                        s.ForeColor = Color.FromArgb(R, G, B);
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        WB.NotifyAboutError("Project.LoadValueTextImgSettings.FrontColor", ex.Message);
+                                    }
+                                    break;
+                                // The size is parsed as a decimal using the current culture and
+                                // then multiplied by WB.ScaleFactor. Example: FontSize 10 with a
+                                // ScaleFactor of 1.5 gives a 15-point regular sans-serif font.
+                                case "FontSize":
+                                    if (tnode.InnerXml != "")
+                                        s.FontSettings = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, (float)Convert.ToDecimal(tnode.InnerXml) * WB.ScaleFactor, System.Drawing.FontStyle.Regular);
+                                    break;
+                                // X and Y go to Left and Top unscaled, unlike the font size.
+                                case "X":
+                                    if (tnode.InnerXml != "")
+                                        s.Left = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+                                case "Y":
+                                    if (tnode.InnerXml != "")
+                                        s.Top = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                // Reached for failures outside the colour cases, such as a bad number in
+                // NedtrycktID, FontSize, X or Y.
+                WB.NotifyAboutError("Project.LoadValueTextImgSettings", ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Registers a CValdatorAutomatik under the VALDATORNr key. The second pass recognises only Name
+        /// and changes nothing, so the object keeps the values it was constructed with.
+        /// </summary>
+        private void LoadValdatorAutomatikSettings(XmlNode node, int WinID)
+        {
+            int key = 0;
+            CValdatorAutomatik s = null;
+
+            try
+            {
+                if ((WinID >= 1 && WinID <= 101) == true && getWindow(WinID) != null)
+                {
+                    foreach (XmlNode tnode in node.ChildNodes)
+                    {
+                        switch (tnode.Name)
+                        {
+                            case "VALDATORNr":
+                                key = Convert.ToInt32(tnode.InnerXml);
+                                // As in the other loaders, the object is created even when the key
+                                // is out of range; in that case it is only held in s.
+                                s = new CValdatorAutomatik();
+                                if (key >= 1 && key <= 32)
+                                {
+                                    getWindow(WinID).addValdatorAuoSettings(key, s);
+                                }
+                                break;
+                        }
+                    }
+
+                    if (key > 0 && s != null)
+                    {
+                        foreach (XmlNode tnode in node.ChildNodes)
+                        {
+                            switch (tnode.Name)
+                            {
+                                case "Name":
+
+                                    break;
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                WB.NotifyAboutError("Project.LoadValdatorAutoSettings", ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Same flow as LoadValdatorAutomatikSettings, but a CValdatorAutomatik2023 is registered through
+        /// addValdatorAuoSettings2023. It reads the same VALDATORNr element name, so which of the two
+        /// loaders is called decides which type is made.
+        /// </summary>
+        private void LoadValdatorAutomatikSettings2023(XmlNode node, int WinID)
+        {
+            int key = 0;
+            CValdatorAutomatik2023 s = null;
+
+            try
+            {
+                if ((WinID >= 1 && WinID <= 101) == true && getWindow(WinID) != null)
+                {
+                    foreach (XmlNode tnode in node.ChildNodes)
+                    {
+                        switch (tnode.Name)
+                        {
+                            case "VALDATORNr":
+                                key = Convert.ToInt32(tnode.InnerXml);
+                                s = new CValdatorAutomatik2023();
+                                if (key >= 1 && key <= 32)
+                                {
+                                    getWindow(WinID).addValdatorAuoSettings2023(key, s);
+                                }
+                                break;
+                        }
+                    }
+
+                    if (key > 0 && s != null)
+                    {
+                        foreach (XmlNode tnode in node.ChildNodes)
+                        {
+                            switch (tnode.Name)
+                            {
+                                case "Name":
+
+                                    break;
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                WB.NotifyAboutError("Project.LoadValdatorAutoSettings2023", ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Registers a CBerlex under the BerlexNr key when it is 1 to 32; apart from that
+        /// registration, no child value is applied.
+        /// </summary>
+        private void LoadBerlexSettings(XmlNode node, int WinID)
+        {
+            int key = 0;
+            CBerlex s = null;
+
+            try
+            {
+                if ((WinID >= 1 && WinID <= 101) == true && getWindow(WinID) != null)
+                {
+                    foreach (XmlNode tnode in node.ChildNodes)
+                    {
+                        switch (tnode.Name)
+                        {
+                            case "BerlexNr":
+                                key = Convert.ToInt32(tnode.InnerXml);
+                                s = new CBerlex();
+                                if (key >= 1 && key <= 32)
+                                {
+                                    getWindow(WinID).addBerlexSettings(key, s);
+                                }
+                                break;
+                        }
+                    }
+
+                    if (key > 0 && s != null)
+                    {
+                        foreach (XmlNode tnode in node.ChildNodes)
+                        {
+                            switch (tnode.Name)
+                            {
+                                case "Name":
+
+                                    break;
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                WB.NotifyAboutError("Project.LoadBerlexSettings", ex.Message);
+            }
+        }
+        #endregion Private Load Methods
+
+        #region Victron
+        /// <summary>
+        /// Configures the serial port on the single WB.Victron object shared by all inverter
+        /// loaders. WinID is not used and no window is checked, so this runs for any node.
+        /// </summary>
+        private void LoadVictronComPort(XmlNode node, int WinID)
+        {
+            try
+            {
+                // Created only when absent, with COM1 as the initial port name; later calls reuse
+                // the same object.
+                if (WB.Victron == null)
+                    WB.Victron = new CVictron("COM1");
+
+                // Children other than ComPort are ignored.
+                foreach (XmlNode tnode in node.ChildNodes)
+                {
+                    switch (tnode.Name)
+                    {
+                        case "ComPort":
+                            // The element holds only the port number, so 3 becomes COM3. Start is
+                            // called for every ComPort element, so a node with two of them calls
+                            // Start twice, the second time after switching to the second name.
+                            WB.Victron.setPortName("COM" + tnode.InnerXml);
+                            WB.Victron.Start();
+                            break;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                WB.NotifyAboutError("Project.LoadVictronComPort", ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Builds a CVictronButtons with a name, the state it selects, two images, a sound file and
+        /// bounds. X, Y, Width and Height have no empty check, so an empty element throws
+        /// FormatException and ends the node.
+        /// </summary>
+        private void LoadVictronButtons(XmlNode node, int WinID)
+        {
+            int key = 0;
+            CVictronButtons s = null;
+
+            try
+            {
+                if ((WinID >= 1 && WinID <= 101) == true && getWindow(WinID) != null)
+                {
+                    foreach (XmlNode tnode in node.ChildNodes)
+                    {
+                        switch (tnode.Name)
+                        {
+                            // Same key rules as the other loaders: 1 to 32 registers the button,
+                            // and any positive key fills it in.
+                            case "Nr":
+                                key = Convert.ToInt32(tnode.InnerXml);
+                                s = new CVictronButtons();
+                                if (key >= 1 && key <= 32)
+                                {
+                                    getWindow(WinID).addVictronButton(key, s);
+                                }
+                                break;
+                        }
+                    }
+
+                    if (key > 0 && s != null)
+                    {
+                        foreach (XmlNode tnode in node.ChildNodes)
+                        {
+                            switch (tnode.Name)
+                            {
+                                // Name is stored as raw InnerXml with no empty check, so an empty
+                                // element sets an empty name.
+                                case "Name":
+                                    s.Name = tnode.InnerXml;
+                                    break;
+                                // Type must match one of the four strings exactly, including case
+                                // and spacing; any other text leaves ButtonType at the value
+                                // CVictronButtons starts with.
+                                case "Type":
+                                    if (tnode.InnerXml == "Charger only")
+                                        s.ButtonType = E_VictronState.CHARGE_ONLY;
+                                    if (tnode.InnerXml == "Inverter only")
+                                        s.ButtonType = E_VictronState.INVERTER_ONLY;
+                                    if (tnode.InnerXml == "On")
+                                        s.ButtonType = E_VictronState.ON;
+                                    if (tnode.InnerXml == "Off")
+                                        s.ButtonType = E_VictronState.OFF;
+
+                                    break;
+                                // Img, Img2 and Sound keep their previous values when the element
+                                // is empty.
+                                case "Img":
+                                    if (tnode.InnerXml != "")
+                                    {
+                                        s.Img = tnode.InnerXml;
+                                    }
+                                    break;
+                                case "Img2":
+                                    if (tnode.InnerXml != "")
+                                    {
+                                        s.Img2 = tnode.InnerXml;
+                                    }
+                                    break;
+                                case "Sound":
+                                    if (tnode.InnerXml != "")
+                                    {
+                                        s.SoundFile = tnode.InnerXml;
+                                    }
+                                    break;
+                                // Position and size are taken as given, with no ScaleFactor
+                                // applied.
+                                case "X":
+                                    s.Left = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+                                case "Y":
+                                    s.Top = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+                                case "Width":
+                                    s.Width = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+                                case "Height":
+                                    s.Height = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                WB.NotifyAboutError("Project.LoadVictronButtons", ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Builds a CVictronLed that is bound to one indicator by its Type string, with two images
+        /// and bounds; the structure matches LoadVictronButtons.
+        /// </summary>
+        private void LoadVictronLeds(XmlNode node, int WinID)
+        {
+            int key = 0;
+            CVictronLed s = null;
+
+            try
+            {
+                if ((WinID >= 1 && WinID <= 101) == true && getWindow(WinID) != null)
+                {
+                    foreach (XmlNode tnode in node.ChildNodes)
+                    {
+                        switch (tnode.Name)
+                        {
+                            case "Nr":
+                                key = Convert.ToInt32(tnode.InnerXml);
+                                s = new CVictronLed();
+                                if (key >= 1 && key <= 32)
+                                {
+                                    getWindow(WinID).addVictronLed(key, s);
+                                }
+                                break;
+                        }
+                    }
+
+                    if (key > 0 && s != null)
+                    {
+                        foreach (XmlNode tnode in node.ChildNodes)
+                        {
+                            switch (tnode.Name)
+                            {
+                                case "Name":
+                                    s.Name = tnode.InnerXml;
+                                    break;
+
+                                case "Type":
+
+                                    // The eight accepted strings each map to one E_LedType member;
+                                    // the comparison is exact, and text not in the list leaves
+                                    // LedType unchanged.
+                                    if (tnode.InnerXml == "LED_MAINS")
+                                        s.LedType = E_LedType.LED_MAINS;
+                                    if (tnode.InnerXml == "LED_ABSORPTION")
+                                        s.LedType = E_LedType.LED_ABSTORTION;
+                                    if (tnode.InnerXml == "LED_BULK")
+                                        s.LedType = E_LedType.LED_BULK;
+                                    if (tnode.InnerXml == "LED_FLOAT")
+                                        s.LedType = E_LedType.LED_FLOAT;
+                                    if (tnode.InnerXml == "LED_INVERTER")
+                                        s.LedType = E_LedType.LED_INVERTER;
+                                    if (tnode.InnerXml == "LED_OVERLOAD")
+                                        s.LedType = E_LedType.LED_OVERLOAD;
+                                    if (tnode.InnerXml == "LED_LOW_BAT")
+                                        s.LedType = E_LedType.LED_LOW_BAT;
+                                    if (tnode.InnerXml == "LED_TEMP")
+                                        s.LedType = E_LedType.LED_TEMP;
+                                    break;
+
+                                case "Img":
+                                    if (tnode.InnerXml != "")
+                                    {
+                                        s.Img = tnode.InnerXml;
+                                    }
+                                    break;
+                                case "Img2":
+                                    if (tnode.InnerXml != "")
+                                    {
+                                        s.Img2 = tnode.InnerXml;
+                                    }
+                                    break;
+                                // As with the buttons, these four fields have no empty check and
+                                // throw on empty text.
+                                case "X":
+                                    s.Left = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+                                case "Y":
+                                    s.Top = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+                                case "Width":
+                                    s.Width = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+                                case "Height":
+                                    s.Height = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                WB.NotifyAboutError("Project.LoadVictronLed", ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Builds a CVictronValueTextImg: a value display for one inverter setting, with a bit
+        /// range and a value range plus texts, images, colours, a font and bounds. Only some fields
+        /// are guarded against empty text. The colours have no inner try, so a bad colour ends the
+        /// rest of the node through the outer catch.
+        /// </summary>
+        private void LoadVictronValueTextImage(XmlNode node, int WinID)
+        {
+            int key = 0;
+            byte R, G, B;
+            CVictronValueTextImg s = null;
+
+            try
+            {
+                if ((WinID >= 1 && WinID <= 101) == true && getWindow(WinID) != null)
+                {
+                    foreach (XmlNode tnode in node.ChildNodes)
+                    {
+                        switch (tnode.Name)
+                        {
+                            case "Nr":
+                                key = Convert.ToInt32(tnode.InnerXml);
+                                s = new CVictronValueTextImg();
+                                if (key >= 1 && key <= 32)
+                                {
+                                    getWindow(WinID).addVictronValueText(key, s);
+                                }
+                                break;
+                        }
+                    }
+
+                    if (key > 0 && s != null)
+                    {
+                        foreach (XmlNode tnode in node.ChildNodes)
+                        {
+                            switch (tnode.Name)
+                            {
+                                case "Name":
+
+                                    break;
+                                // Texts pass through the same WB string helper as in
+                                // LoadValueTextSettings, and empty ones are skipped.
+                                case "Text1":
+                                    if (tnode.InnerXml != "")
+                                        s.Text1 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                    break;
+                                case "Text2":
+                                    if (tnode.InnerXml != "")
+                                        s.Text3 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                    break;
+                                // MaxCurrent and ShoreCurrent are matched exactly; any other text,
+                                // including an empty one, falls back to MAX_CURRENT instead of
+                                // keeping the previous type.
+                                case "Type":
+                                    if (tnode.InnerXml == "MaxCurrent")
+                                        s.Type = VitronSettingsType.MAX_CURRENT;
+                                    else if (tnode.InnerXml == "ShoreCurrent")
+                                    {
+                                        s.Type = VitronSettingsType.SHORE_CURRENT;
+                                    }
+                                    else
+                                        s.Type = VitronSettingsType.MAX_CURRENT;
+                                    break;
+                                // BitMax, BitMin, ValueMax and ValueMin are read as plain integers
+                                // and stored as given; no comparison between them is made here.
+                                case "BitMax":
+                                    if (tnode.InnerXml != "")
+                                        s.BitMax = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+
+                                case "BitMin":
+                                    if (tnode.InnerXml != "")
+                                        s.BitMin = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+
+                                case "ValueMax":
+                                    if (tnode.InnerXml != "")
+                                        s.ValueMax = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+
+                                case "ValueMin":
+                                    if (tnode.InnerXml != "")
+                                        s.ValueMin = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+
+                                // BitStart goes to BitValue as a byte, so it must be 0 to 255,
+                                // while Step goes to BitStep as an int.
+                                case "BitStart":
+                                    if (tnode.InnerXml != "")
+                                        s.BitValue = Convert.ToByte(tnode.InnerXml);
+                                    break;
+
+                                case "Step":
+                                    if (tnode.InnerXml != "")
+                                        s.BitStep = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+
+                                case "Img":
+                                    if (tnode.InnerXml != "")
+                                        s.LeftImageStr = tnode.InnerXml;
+                                    break;
+                                case "Img2":
+                                    if (tnode.InnerXml != "")
+                                        s.RightImageStr = tnode.InnerXml;
+                                    break;
+                                // Same positional R, G, B reading as in LoadValueTextSettings, but
+                                // a failure here is caught only by the outer handler.
+                                case "BackColor":
+                                    R = Convert.ToByte(tnode.ChildNodes[0].InnerXml);
+                                    G = Convert.ToByte(tnode.ChildNodes[1].InnerXml);
+                                    B = Convert.ToByte(tnode.ChildNodes[2].InnerXml);
+
+                                    s.BackColor = Color.FromArgb(R, G, B);
+                                    break;
+                                case "FrontColor":
+                                    R = Convert.ToByte(tnode.ChildNodes[0].InnerXml);
+                                    G = Convert.ToByte(tnode.ChildNodes[1].InnerXml);
+                                    B = Convert.ToByte(tnode.ChildNodes[2].InnerXml);
+
+                                    s.ForeColor = Color.FromArgb(R, G, B);
+                                    break;
+                                case "FontSize":
+                                    // No empty check here, so an empty FontSize throws; otherwise
+                                    // the size is scaled by WB.ScaleFactor, as in the other text
+                                    // loader.
+                                    s.FontSettings = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, (float)Convert.ToDecimal(tnode.InnerXml) * WB.ScaleFactor, System.Drawing.FontStyle.Regular);
+                                    break;
+                                case "X":
+                                    s.Left = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+                                case "Y":
+                                    s.Top = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+                                case "Width":
+                                    s.Width = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+                                case "Height":
+                                    s.Height = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                WB.NotifyAboutError("Project.LoadVictronValueTextImage", ex.Message);
+            }
+        }
+        #endregion Victron
+
+        #region Video
+        /// <summary>
+        /// Creates one CVideoCE for the node, names it after its window and number, and sets its
+        /// bounds. The object exists before the number is read, so s is never null and only key
+        /// &gt; 0 gates the second pass.
+        /// </summary>
+        private void LoadVideoCE(XmlNode node, int WinID)
+        {
+            int key = 0;
+            CVideoCE s;
+
+
+            try
+            {
+                if ((WinID >= 1 && WinID <= 101) == true && getWindow(WinID) != null)
+                {
+                    s = new CVideoCE();
+
+                    foreach (XmlNode tnode in node.ChildNodes)
+                    {
+                        switch (tnode.Name)
+                        {
+                            // If the node has several Nr children, the same object is registered
+                            // under each valid key, and its name reflects the last valid key read.
+                            case "Nr":
+                                key = Convert.ToInt32(tnode.InnerXml);
+
+                                if (key >= 1 && key <= 32)
+                                {
+                                    // Example: window 5, number 2 gives the name Window5 Nr2.
+                                    s.name = "Window" + WinID.ToString() + " Nr" + key.ToString();
+
+                                    getWindow(WinID).addVideoCE(key, s);
+                                }
+                                break;
+                        }
+                    }
+
+                    // A key above 32 still passes this check, so the bounds are set on an object
+                    // that no window holds.
+                    if (key > 0 && s != null)
+                    {
+                        foreach (XmlNode tnode in node.ChildNodes)
+                        {
+                            switch (tnode.Name)
+                            {
+                                case "X":
+                                    s.Left = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+                                case "Y":
+                                    s.Top = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+                                case "Width":
+                                    s.Width = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+                                case "Height":
+                                    s.Height = Convert.ToInt32(tnode.InnerXml);
+                                    break;
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                // The error label here is Project.LoadVideoPanel rather than the method's own
+                // name, which matters when matching reported errors to code.
+                WB.NotifyAboutError("Project.LoadVideoPanel", ex.Message);
+            }
+        }
+        #endregion Video
+    }
+}
