@@ -250,7 +250,7 @@ namespace JalnoNia
                     if (WB.FileExists(AppPath + "\\" + value))
                     {
                         cImg = value;
-                        Bild1 = new Bitmap(AppPath + "\\" + value);
+                        Bild1 = Helpers.LoadBitmap(AppPath + "\\" + value);
                         this.Image = Bild1;
                         Bild1_Marked = (Bitmap)Bild1.Clone();
                         Pen myPen = new Pen(cFärgPåRam, cTjocklekPåRam);
@@ -284,7 +284,7 @@ namespace JalnoNia
                     if (WB.FileExists(AppPath + "\\" + value))
                     {
                         cImg2 = value;
-                        Bild2 = new Bitmap(AppPath + "\\" + value);
+                        Bild2 = Helpers.LoadBitmap(AppPath + "\\" + value);
                         Bild2_Marked = (Bitmap)Bild2.Clone();
                         Pen myPen = new Pen(cFärgPåRam, cTjocklekPåRam);
                         Graphics tegn = Graphics.FromImage(Bild2_Marked);

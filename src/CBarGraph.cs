@@ -119,7 +119,7 @@ namespace JalnoNia
                   {
                       cImg = value;
                       Bild1 = new PictureBox();
-                      Bild1.Image = new System.Drawing.Bitmap(AppPath + "\\" + value);
+                      Bild1.Image = Helpers.LoadBitmap(AppPath + "\\" + value);
                       Bild1.Parent = this;
                       this.Controls.Add(Bild1);
                       // Bild1 is sized to the full bar, MaxWidth by MaxHeight, so both must be set

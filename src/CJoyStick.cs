@@ -450,7 +450,7 @@ namespace JalnoNia
                     {
                         
                         cImgBackgroundStr = value;
-                        cBackground.Image = new System.Drawing.Bitmap(AppPath + "\\" + value);
+                        cBackground.Image = Helpers.LoadBitmap(AppPath + "\\" + value);
 
                         // The marker is centred using integer halves, e.g. a 200 by 200 panel and
                         // a 40 by 40 marker give Top and Left 80.
@@ -482,7 +482,7 @@ namespace JalnoNia
                     if (WB.FileExists(AppPath + "\\" + value) == true)
                     {
                         cImgMarkerStr = value;
-                        cMarker.Image = new System.Drawing.Bitmap(AppPath + "\\" + value);
+                        cMarker.Image = Helpers.LoadBitmap(AppPath + "\\" + value);
 
                         // The marker takes the image's own size, so the centring below uses the
                         // new dimensions.

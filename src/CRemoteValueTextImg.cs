@@ -22,7 +22,7 @@ namespace JalnoNia
         /// The input is compared with this value, using the operator chosen in RemoteDEC_TriggVal.
         /// </summary>
         public byte RemoteDEC_TriggValue;
-        public JalnoNia.ETriggVal RemoteDEC_TriggVal;
+        public ETriggVal RemoteDEC_TriggVal;
 
         /// <summary>
         /// The same settings, for stepping up.
@@ -30,7 +30,7 @@ namespace JalnoNia
         public byte RemoteINC_ID;
         public byte RemoteINC_Port;
         public byte RemoteINC_TriggValue;
-        public JalnoNia.ETriggVal RemoteINC_TriggVal;
+        public ETriggVal RemoteINC_TriggVal;
 
         /// <summary>
         /// Remote repeat timers with a fixed 200 ms interval; TimerStep1 and TimerStep2 do not

@@ -10,7 +10,6 @@
  * the step directly. Delays come from input bytes scaled by 100 or 1000 to milliseconds, and STOP
  * clears timers, outputs and state.
  */
-using Microsoft.WindowsCE.Forms;
 using System;
 using System.Windows.Forms;
 

@@ -120,7 +120,7 @@ namespace JalnoNia
         /// Shared whiteboard singleton, used for sending, watchdog updates, error reports and
         /// holding the LockedForm.
         /// </summary>
-        public JalnoNia.WhiteBoard WB;
+        public WhiteBoard WB;
 
         // An event that clients can use to be notified whenever the
         // element is changed.
@@ -595,7 +595,7 @@ namespace JalnoNia
                     cLeftImageStr = value;
                     // The bitmap is loaded from the file and the layout rerun, because the left
                     // panel width follows the image width.
-                    cDec.Image = new Bitmap(dir + @"\" + value);
+                    cDec.Image = Helpers.LoadBitmap(dir + @"\" + value);
                     ValueText_Resize(this, EventArgs.Empty);
                 }
                 else
@@ -628,7 +628,7 @@ namespace JalnoNia
                         cRightImageStr = value;
                         // Works as LeftImageStr does, but for the increase image, which sets the
                         // right panel width.
-                        cInc.Image = new Bitmap(dir + @"\" + value);
+                        cInc.Image = Helpers.LoadBitmap(dir + @"\" + value);
                         ValueText_Resize(this, EventArgs.Empty);
                     }
                     else

@@ -172,7 +172,7 @@ namespace JalnoNia
                         }
 
                         c_background1_str = value;
-                        c_background1.Image = new Bitmap((dir + "\\") + value);
+                        c_background1.Image = Helpers.LoadBitmap((dir + "\\") + value);
                         // Re-running the setter redraws with the new image at the unchanged value.
                         BitValue = BitValue ;
                     }
@@ -214,7 +214,7 @@ namespace JalnoNia
                         }
 
                         c_background2_str = value;
-                        c_background2.Image = new Bitmap((dir + "\\") + value);
+                        c_background2.Image = Helpers.LoadBitmap((dir + "\\") + value);
                         BitValue = BitValue;
                     }
                 }
@@ -371,7 +371,7 @@ namespace JalnoNia
                         }
 
                         c_needle_str = value;
-                        c_needle.Image = new Bitmap((dir + "\\") + value);
+                        c_needle.Image = Helpers.LoadBitmap((dir + "\\") + value);
                     }
                 }
                 catch (Exception error)

@@ -1,6 +1,6 @@
 /*
  * Declares the Windows CE PlaySound call from coredll and its flag values, which Sound combines to
- * play and stop sound files.
+ * play and stop sound files, and the loading of image files.
  */
 using System;
 using System.Runtime.InteropServices;
@@ -52,6 +52,17 @@ namespace JalnoNia
          CharSet = CharSet.Unicode)]
         public static extern bool PlaySound(string szSound, IntPtr hMod,
          PlaySoundFlags flags);
+
+        /// <summary>
+        /// Loads an image file into memory through a FileStream, so the file is closed again and a
+        /// path written with backslashes is opened the same way as every other file of the program.
+        /// </summary>
+        public static System.Drawing.Bitmap LoadBitmap(string path)
+        {
+            using (System.IO.FileStream fs = System.IO.File.OpenRead(path))
+            using (System.Drawing.Bitmap b = new System.Drawing.Bitmap(fs))
+                return new System.Drawing.Bitmap(b);
+        }
      }
 
 

@@ -8,7 +8,6 @@
  * XML. Errors are caught inside each method and reported through WB.NotifyAboutError.
  */
 using System;
-using Microsoft.WindowsCE.Forms;
 using System.Drawing;
 using System.Xml;
 

@@ -16,7 +16,6 @@ using System.Xml;
 using System.Threading;
 using System.Reflection;
 // Sound engine
-using DirectShowLib;
 using JalnoNia;
 
 namespace JalnoNia

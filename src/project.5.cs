@@ -14,30 +14,8 @@ using System.Reflection;
 
 namespace JalnoNia
 {
-    public class Project
+    public partial class Project
     {
-        /// <summary>
-        /// Shared settings holder. Every method here reads from it or writes to it, and all error
-        /// reports go through its NotifyAboutError.
-        /// </summary>
-        private WhiteBoard WB;
-        /// <summary>
-        /// Backing flag for Locked. LockWindows and UnLockWindows set it before they touch any
-        /// window.
-        /// </summary>
-        private bool cLocked;
-        /// <summary>
-        /// Window slots that the lock loops index from 0 to 99. Null slots are allowed and are
-        /// skipped.
-        /// </summary>
-        public Windows[] W;
-
-        public String Name
-        {
-            get;
-            set;
-        }
-
         /// <summary>
         /// Writes the current values into the matching nodes and saves the file in place. Elements
         /// missing from the file are not added. A missing file raises FileNotFoundException, which

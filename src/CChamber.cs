@@ -1,0 +1,11 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace JalnoNia
+{
+    public class CChamber : Panel
+    {
+
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace JalnoNia
+{
+    public class CValueTextImgSettings : CValueTextImg
+    {
+        public string Text2 = "", Text4 = "", Text5 = "", Text6 = "", Text7 = "", Text8 = "";
+    }
+}

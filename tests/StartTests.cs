@@ -1,0 +1,70 @@
+using System.IO;
+using System.Xml;
+using JalnoNia;
+using Xunit;
+
+namespace JalnoNia.Tests
+{
+    public class StartTests
+    {
+        private const string TwoScreens =
+            "<Window><WinID>1</WinID><WinName>Start</WinName></Window>" +
+            "<Window><WinID>2</WinID><WinName>Two</WinName></Window>";
+
+        [Fact]
+        public void StartLoadsTheProjectAndShowsTheStartScreen()
+        {
+            string path = Ui.WriteProject(TwoScreens, 2);
+            Ui.Run(() => new global::JalnoNia.JalnoNia(path).Show());
+            Assert.True(Ui.Get(() => Ui.WB.P.W[0] != null && Ui.WB.P.W[1] != null));
+            Assert.True(Ui.Get(() => Ui.WB.P.getWindow(2).Visible));
+            Assert.False(Ui.Get(() => Ui.WB.P.getWindow(1).Visible));
+            Assert.Equal("Two", Ui.Get(() => Ui.WB.P.getWindow(2).WinName));
+        }
+
+        [Fact]
+        public void MissingIniIsCreatedWithItsNineSettings()
+        {
+            string ini = Path.Combine(Ui.Dir, "Ini.xml");
+            File.Delete(ini);
+            Ui.Run(() => new Project().LoadIni());
+            XmlDocument doc = new XmlDocument();
+            doc.Load(ini);
+            Assert.Equal(9, doc.DocumentElement.ChildNodes.Count);
+        }
+
+        [Fact]
+        public void LoadIniGivesBackWhatSaveIniToXmlSaved()
+        {
+            WhiteBoard WB = Ui.WB;
+            Ui.Run(() =>
+            {
+                new Project().LoadIni();
+                WB.COM.PortName = "COM5";
+                WB.COM.BaudRate = 9600;
+                WB.COM.Transfer = TransferMode.TRANSFERMODE_CABLE;
+                WB.COM.Priority = PRIORITY.BT;
+                WB.COM.StopSendWhenChargerDisconneced = true;
+                WB.OutPasskey = 1234;
+                WB.AnvändTangentlås = false;
+                new Project().SaveIniToXML();
+                WB.COM.PortName = "COM1";
+                WB.COM.BaudRate = 38400;
+                WB.COM.Transfer = TransferMode.TRANSFERMODE_BT;
+                WB.COM.Priority = PRIORITY.CAN;
+                WB.COM.StopSendWhenChargerDisconneced = false;
+                WB.OutPasskey = 0;
+                WB.AnvändTangentlås = true;
+                new Project().LoadIni();
+            });
+            Assert.Equal("COM5", WB.COM.PortName);
+            Assert.Equal(9600, WB.COM.BaudRate);
+            Assert.Equal(TransferMode.TRANSFERMODE_CABLE, WB.COM.Transfer);
+            Assert.Equal(PRIORITY.BT, WB.COM.Priority);
+            Assert.True(WB.COM.StopSendWhenChargerDisconneced);
+            Assert.Equal(1234, WB.OutPasskey);
+            Assert.False(WB.AnvändTangentlås);
+            File.Delete(Path.Combine(Ui.Dir, "Ini.xml"));
+        }
+    }
+}
