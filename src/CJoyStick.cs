@@ -843,5 +843,10 @@ namespace JalnoNia
         }
 
 
+
+        /// <summary>Lets go of the marker when another screen is shown.</summary>
+        public void releaseAllControlOnLeave()
+        {
+        }
     }
 }

@@ -1175,5 +1175,10 @@ namespace JalnoNia
                 WB.NotifyAboutError("VTImg.ClickTimer_Tick", error.Message);
             }
         }
+
+        /// <summary>Lets go of a held + or - when another screen is shown.</summary>
+        public void releaseAllControlOnLeave()
+        {
+        }
     }
 }

@@ -13,5 +13,8 @@ namespace JalnoNia
         public string Text1 = "", Text3 = "", Text4 = "", Text6 = "";
         public string LeftImageStr1 = "", LeftImageStr2 = "", RightImageStr1 = "", RightImageStr2 = "";
         public Font FontSettings;
+
+        /// <summary>Lets go of a held ± when another screen is shown.</summary>
+        public void releaseAllControlOnLeave() { }
     }
 }

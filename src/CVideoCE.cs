@@ -7,5 +7,8 @@ namespace JalnoNia
     public class CVideoCE : Panel
     {
         public string name = "";
+
+        public void Start() { }
+        public void Stop() { }
     }
 }

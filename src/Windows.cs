@@ -156,19 +156,37 @@ namespace JalnoNia
             if (o is Buttons) ((Buttons)o).Locked = locked;
             else if (o is CJoyStick) ((CJoyStick)o).Locked = locked;
             else if (o is CValueTextImg) ((CValueTextImg)o).Locked = locked;
+            else if (o is CValueTextTimeMode) ((CValueTextTimeMode)o).Locked = locked;
+            else if (o is CValueCountReset) ((CValueCountReset)o).Locked = locked;
+            else if (o is CValueTextTime) ((CValueTextTime)o).Locked = locked;
+            else if (o is CValueTextTimePortReset) ((CValueTextTimePortReset)o).Locked = locked;
+            else if (o is CBacklightButton) ((CBacklightButton)o).Locked = locked;
+            else if (o is CVictronButtons) ((CVictronButtons)o).Locked = locked;
         }
 
         /// <summary>Lets go of whatever is held on this screen when another screen is shown.</summary>
         public void releaseAllControlOnLeaveWindow()
         {
+            foreach (object o in all)
+            {
+                if (o is Buttons) ((Buttons)o).releaseAllControlOnLeave();
+                else if (o is CComboBox) ((CComboBox)o).Unmark(EventArgs.Empty);
+                else if (o is CValueTextImg) ((CValueTextImg)o).releaseAllControlOnLeave();
+                else if (o is CJoyStick) ((CJoyStick)o).releaseAllControlOnLeave();
+                else if (o is CValueTextTimeMode) ((CValueTextTimeMode)o).releaseAllControlOnLeave();
+            }
         }
 
         public void startAllVideoCEStreams()
         {
+            foreach (object o in all)
+                if (o is CVideoCE) ((CVideoCE)o).Start();
         }
 
         public void stopAllVideoCEStreams()
         {
+            foreach (object o in all)
+                if (o is CVideoCE) ((CVideoCE)o).Stop();
         }
     }
 }
