@@ -4,3 +4,7 @@ set -eu
 cd "$(dirname "$0")"
 mkdir -p bin
 gcc -shared -fPIC -O2 -o bin/libptyshim.so ptyshim.c -ldl
+# The handheld's own devices: Windows CE's coredll, the display backlight and the camera.
+gcc -shared -fPIC -O2 -o bin/libcoredll.so coredll.c -ldl
+gcc -shared -fPIC -O2 -o bin/libbacklight.so backlight.c -ldl
+gcc -shared -fPIC -O2 -o bin/libvideocam.so videocam.c

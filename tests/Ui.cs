@@ -17,6 +17,10 @@ namespace JalnoNia.Tests
 
         static Ui()
         {
+            // The native stand-ins belong beside the program, which the test host runs from a shadow copy.
+            string built = Path.GetDirectoryName(new Uri(typeof(WhiteBoard).Assembly.CodeBase).LocalPath);
+            foreach (string so in Directory.GetFiles(built, "*.so"))
+                File.Copy(so, Path.Combine(Dir, Path.GetFileName(so)), true);
             // The thread touches no static of this class, whose initialiser waits for it.
             ManualResetEvent ready = new ManualResetEvent(false);
             Form form = null;
@@ -99,16 +103,15 @@ namespace JalnoNia.Tests
         /// </summary>
         public static Project Load(string windows, int startsida = 1)
         {
-            string path = WriteProject(windows, startsida);
             Run(() =>
             {
                 WhiteBoard wb = WhiteBoard.GetInstance();
                 if (wb.GrundForm == null)
-                    new global::JalnoNia.JalnoNia(WriteProject("")).Show();
+                    new global::JalnoNia.JalnoNia(WriteProject("", 0)).Show();
                 if (wb.P != null)
                     wb.P.CloseAllWindows();
                 wb.P = new Project();
-                wb.P.LoadXML(path);
+                wb.P.LoadXML(WriteProject(windows, startsida));
             });
             return WB.P;
         }
