@@ -48,11 +48,12 @@ namespace JalnoNia
                 this.Controls.Add(cText1);
                 cText1.Parent = this;
                 cText1.Left = 0;
-                // The label takes the panel's width and height as they are at construction time;
-                // later resizes of the panel do not resize it.
+                // The label fills the panel, also after the loader sizes it, and passes its taps on.
                 cText1.Width = this.Width;
                 cText1.Top = 0;
                 cText1.Height = this.Height;
+                cText1.Dock = DockStyle.Fill;
+                cText1.MouseDown += new MouseEventHandler(cText1_MouseDown);
                 cText1.TextAlign = ContentAlignment.TopCenter;
 
                 Update_time = new Timer();
@@ -193,6 +194,11 @@ namespace JalnoNia
             {
                 WB.NotifyAboutError("SetTime.OnMouseDown", ex.Message);
             }
+        }
+
+        private void cText1_MouseDown(object sender, MouseEventArgs e)
+        {
+            OnMouseDown(e);
         }
 
         private void ExitTimer_Tick(object sender, EventArgs e)
