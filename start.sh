@@ -4,6 +4,7 @@
 set -eu
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
+stubs/build.sh
 dotnet build src -v q -nologo >/dev/null
 app=src/bin/Debug/net48
 if [ -n "${DISPLAY:-}" ]; then
