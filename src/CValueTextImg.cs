@@ -33,7 +33,7 @@ namespace JalnoNia
         /// Middle label. Only the BitValue setter writes it, so it always shows the last value that
         /// setter displayed.
         /// </summary>
-        private Label cText2;
+        protected Label cText2;
         private Label cText3;
 
         /// <summary>
@@ -1179,6 +1179,9 @@ namespace JalnoNia
         /// <summary>Lets go of a held + or - when another screen is shown.</summary>
         public void releaseAllControlOnLeave()
         {
+            ClickTimer.Enabled = false;
+            ChangeStepTimer.Enabled = false;
+            Pushed = false;
         }
     }
 }

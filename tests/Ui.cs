@@ -104,7 +104,7 @@ namespace JalnoNia.Tests
             {
                 WhiteBoard wb = WhiteBoard.GetInstance();
                 if (wb.GrundForm == null)
-                    new global::JalnoNia.JalnoNia(WriteProject("")).Show();
+                    new global::JalnoNia.JalnoNia(path).Show();
                 if (wb.P != null)
                     wb.P.CloseAllWindows();
                 wb.P = new Project();
