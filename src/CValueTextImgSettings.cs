@@ -24,7 +24,7 @@ namespace JalnoNia
                 Size = new Size(240, 40);
                 DataUpdated += delegate { ShowValue(); };
                 Resize += delegate { ShowValue(); };
-                VisibleChanged += delegate { if (Visible) AskCard(); };
+                VisibleChanged += delegate { if (Visible) { ShowValue(); AskCard(); } };
                 WB.COM.Online += delegate { AskCard(); };
             }
             catch (Exception e)

@@ -145,6 +145,21 @@ namespace JalnoNia.Tests
         }
 
         [Fact]
+        public void ValueTextImageShowsDecimalSteps()
+        {
+            Ui.Load(Win(ValueTextImage("ValueTextImage", "").Replace("<ValueMin>0</ValueMin><ValueMax>100</ValueMax>", "<ValueMin>5</ValueMin><ValueMax>10</ValueMax>" +
+                "<Decimal>Ja</Decimal><DecimalStep>0.5</DecimalStep>").Replace("<Step>3", "<Step>1")));
+            CValueTextImg v = Ui.Get(() => Find<CValueTextImg>());
+            try
+            {
+                Assert.Equal("5", Ui.Get(() => Middle(v)));
+                Ui.Run(() => Press(v, "cInc_Click"));
+                Assert.Equal(new object[] { "5.5", (byte)11 }, Ui.Get(() => new object[] { Middle(v), Ui.WB.getUtData(ID, 5) }));
+            }
+            finally { Ui.Run(() => Ui.WB.SetDataToSend(ID, 5, 0)); }
+        }
+
+        [Fact]
         public void ValueTextImageRepeatsWhileHeldAndStopsWhenTheScreenIsLeft()
         {
             Ui.Load(Win(ValueTextImage("ValueTextImage", "").Replace("<BitMax>20", "<BitMax>250").Replace("<Step>3", "<Step>1")));
@@ -265,7 +280,12 @@ namespace JalnoNia.Tests
             ComFunc f = Ui.Get(() => Ui.WB.COM.comFunc);
             Ui.Run(() => { f.SendValueTextSettingDataToCard = null; s.setCardValue(2); });
             Assert.Equal(new object[] { (byte)2, "Hög", null }, Ui.Get(() => new object[] { s.BitValue, Middle(s), f.SendValueTextSettingDataToCard }));
-            Ui.Run(() => { f.TriggaUppdateringAvValueTextSettingData = null; Ui.WB.COM.OnOnline(EventArgs.Empty); });
+            // The link's Online event, raised as Com raises it, without changing the link's state.
+            Ui.Run(() =>
+            {
+                f.TriggaUppdateringAvValueTextSettingData = null;
+                ((EventOnline)typeof(Com).GetField("Online", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Ui.WB.COM))(Ui.WB.COM, EventArgs.Empty);
+            });
             Assert.Same(s, Ui.Get(() => f.TriggaUppdateringAvValueTextSettingData));
         }
     }
