@@ -671,9 +671,9 @@ namespace JalnoNia
                                         if (TimeMin >= VT.BitValue1 || TimeMin < VT.BitValue2)
                                         {
                                             VT.NightMode = true;
-                                            // The mode is worked out only as this element is
+                                            // The mode is worked out here as this element is
                                             // loaded, and it is sent at once: 1 for night, 0 for
-                                            // day.
+                                            // day. The control keeps it current from then on.
                                             WB.SetDataToSend(VT.NedtrycktID, VT.NedtrycktPort, 1);
                                         }
                                         else

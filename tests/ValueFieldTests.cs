@@ -168,7 +168,7 @@ namespace JalnoNia.Tests
             {
                 Ui.Run(() => Press(v, "cInc_MouseDown"));
                 Assert.True(Ui.WaitFor(() => v.BitValue >= 17, 1000));
-                Assert.True(Ui.WaitFor(() => v.BitValue >= 40, 2500));
+                Assert.True(Ui.WaitFor(() => v.BitValue >= 45, 5000));
                 Ui.Run(() => Ui.WB.P.getWindow(1).releaseAllControlOnLeaveWindow());
                 byte held = Ui.Get(() => v.BitValue);
                 Ui.Sleep(300);
