@@ -135,6 +135,8 @@ namespace JalnoNia
         public void addChamberText(int nr, CChamberText o) { reg("ChamberText", nr, o); }
         public void addMessageBox(int nr, CMessageBox o) { reg("MessageBox", nr, o); }
         public void addIntervalLog(int nr, CIntervalLog o) { reg("IntervalLog", nr, o); }
+        /// <summary>The object registered under kind (the add method's name without "add") and nr, or null.</summary>
+        public object getRegistered(string kind, int nr) { return get(kind, nr); }
 
         /// <summary>Sets Locked on every control that has it; controls added later start locked.</summary>
         public void Lock()
