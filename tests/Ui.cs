@@ -110,6 +110,7 @@ namespace JalnoNia.Tests
                     new global::JalnoNia.JalnoNia(WriteProject("", 0)).Show();
                 if (wb.P != null)
                     wb.P.CloseAllWindows();
+                File.Delete(Path.Combine(Dir, "ComponentValues.xml"));
                 wb.P = new Project();
                 wb.P.LoadXML(WriteProject(windows, startsida));
             });
