@@ -571,15 +571,14 @@ namespace JalnoNia
         }
 
         /// <summary>
-        /// 6-byte LED frame: length 4, source 255, 'L', on byte, blink byte, checksum at +5. It is
-        /// only scanned when L holds at least 7 bytes.
+        /// 6-byte LED frame: length 4, source 255, 'L', on byte, blink byte, checksum at +5.
         /// </summary>
         private bool parseLEDProtocolsVer2()
         {
             bool retValue = false;
            try
             {
-                    if (L.Count >= 7)
+                    if (L.Count >= 6)
                     {
                         for (int i = 0; i < L.Count - 5; i++)
                         {
@@ -685,18 +684,18 @@ namespace JalnoNia
                                     // Example: 0x10 and 0x05 give 16 + 1280 = 1296.
                                     DC_Volt = System.Convert.ToUInt16(L[i + 7]);
                                     DC_Volt += System.Convert.ToUInt16(L[i + 8] << 8); 
-                                    DcVolage = Convert.ToDecimal(DC_Volt/100);
+                                    DcVolage = Convert.ToDecimal(DC_Volt/100m);
 
                                     // Bytes 9-11 and bytes 12-14 are each read as little-endian
                                     // 24-bit raw currents, lowest byte first.
                                     DC_amp = System.Convert.ToUInt32(L[i + 9]);
                                     DC_amp += System.Convert.ToUInt32(L[i + 10] << 8);
                                     DC_amp += System.Convert.ToUInt32(L[i + 11] << 16);
-                                    DcCurrentUsed = DcCurrentUsed /100;
+                                    DcCurrentUsed = DC_amp /100m;
                                     DC_amp_charger = System.Convert.ToUInt32(L[i + 12]);
                                     DC_amp_charger += System.Convert.ToUInt32(L[i + 13] << 8);
                                     DC_amp_charger += System.Convert.ToUInt32(L[i + 14] << 16);
-                                    DcCurrentFromCharger = DC_amp_charger / 100;
+                                    DcCurrentFromCharger = DC_amp_charger / 100m;
                                     retValue = true;    
                                 }
                     }
