@@ -133,16 +133,21 @@ namespace JalnoNia
                 WB.COM.Online += new EventOnline(COM_Online);
                 this.cKnappText = new System.Windows.Forms.Label();
                 this.cKnappText.BackColor = System.Drawing.Color.Transparent;
-                this.cKnappText.Text = "test";
+                this.cKnappText.Text = "";
                 
-                // The label geometry is taken from the control's size and position at construction
-                // time, before any layout is applied.
+                // The label geometry is taken from the control's size at construction time, and the
+                // anchors keep its 5-pixel margins when the button is sized; a touch on the caption
+                // is a touch on the button.
                 this.cKnappText.Width = this.Width - 10;
                 this.cKnappText.Height = this.Height - 10;
                 this.cKnappText.Top = this.Top + 5;
                 this.cKnappText.Left = this.Left + 5;
                 this.cKnappText.TextAlign = ContentAlignment.TopCenter;
                 this.cKnappText.BringToFront();
+                this.cKnappText.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+                this.cKnappText.MouseDown += delegate { MouseDownFunction(1); };
+                this.cKnappText.MouseUp += delegate { MouseUpFunction(); };
+                this.Controls.Add(this.cKnappText);
                 this.cVisaText = true;
 
                 // Stretches every bitmap, framed copies included, to the control's bounds.
@@ -371,7 +376,14 @@ namespace JalnoNia
         public bool VisaText
         {
             get { return cVisaText; }
-            set { cVisaText = value; }
+            set { cVisaText = value; cKnappText.Visible = value; }
+        }
+
+        /// <summary>The project file's Text goes to the caption.</summary>
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+            KnappText = Text;
         }
 
         public int Link
@@ -726,12 +738,11 @@ namespace JalnoNia
                                {
                                    return localOK;
                                }
-                               else
-                                   return false;
                            }
                            else
                            {
                                localOK = true;
+                               foundOne = false;
                            }
                            break;
                    }
@@ -990,6 +1001,10 @@ namespace JalnoNia
                                         }
                                     }
                                 }
+                                // The members switched off above sent 0, maybe to this button's
+                                // own port, so its value is sent again.
+                                if (ButtonType == BtnType.B_CLICK || ButtonType == BtnType.B_FEEDBACK)
+                                    WB.SetDataToSend(cNedtrycktID, cNedtrycktPort, cNedtrycktValue);
                             }
                         }
                         this.Refresh();

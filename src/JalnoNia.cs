@@ -67,6 +67,8 @@ namespace JalnoNia
             WB.P.LoadXML(ProjectFile);
             ProjectLabel.Text = WB.P.Name;
             ShowStartScreen();
+            if (WB.AnvändTangentlås)
+                WB.P.Locked = true;
             WB.COM.Start();
             SettingsSaver.GetInstance().StartSettingSaverThread();
             FormClosing += new FormClosingEventHandler(JalnoNia_FormClosing);

@@ -128,6 +128,7 @@ namespace JalnoNia
             numOfReference = 0;
             // Com receives the board before the chamber names are filled in.
             COM = new Com(this);
+            COM.InDataChanged += delegate(bool[] ny) { CheckForAlamsAndShowAlarmWindow(); };
             Chamber1_Product = Empty;
             Chamber2_Product = Empty;
             Chamber3_Product = Empty;
@@ -364,11 +365,12 @@ namespace JalnoNia
             try
             {
                 // Loop through and in reversed order for prioritying
-                for (int i = 0; i < P.W.Length; i++)
+                for (int j = 255; j >= 0 && P != null; j--)
                 {
                     // For each window only the pass whose j equals its LarmPrioritet tests it, so
-                    // each window is checked at most once per call, for priorities from 0 to 255.
-                    for (int j = 255; j >= 0; j--)
+                    // each window is checked at most once per call, for priorities from 255 down
+                    // to 0: the lowest LarmPrioritet is raised last and ends on top.
+                    for (int i = 0; i < P.W.Length; i++)
                     {
                         // A window with LarmID 0 is never raised.
                         if (this.P != null && this.P.W[i] != null && this.P.W[i].LarmID > 0 && this.P.W[i].LarmPrioritet == j)
@@ -378,7 +380,7 @@ namespace JalnoNia
                                 case ETriggVal.EQUALS:
                                     // getInData returns 0 for an out-of-range port, so such a
                                     // window is compared against 0.
-                                    if (this.getInData(P.W[i].LarmID, P.W[i].LarmPort) == P.W[i].LarmValue)
+                                    if (P.W[i].LarmCheck(this.getInData(P.W[i].LarmID, P.W[i].LarmPort) == P.W[i].LarmValue))
                                     {
                                         // Show followed by BringToFront puts the window on top; a
                                         // window raised later in the same call ends up above it.
@@ -387,21 +389,21 @@ namespace JalnoNia
                                     }
                                     break;
                                 case ETriggVal.GREATER_THEN:
-                                    if (this.getInData(P.W[i].LarmID, P.W[i].LarmPort) > P.W[i].LarmValue)
+                                    if (P.W[i].LarmCheck(this.getInData(P.W[i].LarmID, P.W[i].LarmPort) > P.W[i].LarmValue))
                                     {
                                         P.W[i].Show();
                                         P.W[i].BringToFront();
                                     }
                                     break;
                                 case ETriggVal.LESS_THEN:
-                                    if (this.getInData(P.W[i].LarmID, P.W[i].LarmPort) < P.W[i].LarmValue)
+                                    if (P.W[i].LarmCheck(this.getInData(P.W[i].LarmID, P.W[i].LarmPort) < P.W[i].LarmValue))
                                     {
                                         P.W[i].Show();
                                         P.W[i].BringToFront();
                                     }
                                     break;
                                 case ETriggVal.NOT_EQUAL_TO:
-                                    if (this.getInData(P.W[i].LarmID, P.W[i].LarmPort) != P.W[i].LarmValue)
+                                    if (P.W[i].LarmCheck(this.getInData(P.W[i].LarmID, P.W[i].LarmPort) != P.W[i].LarmValue))
                                     {
                                         P.W[i].Show();
                                         P.W[i].BringToFront();

@@ -41,6 +41,10 @@ namespace JalnoNia
         public int LarmFiltertid = 0;
         public bool AutomaticHide = false;
         public int HideTimeInSec = 0;
+        /// <summary>Alarm state for LarmCheck: whether the condition holds and since when, and when the screen was last raised.</summary>
+        private bool larmHåller, larmVisad;
+        private int larmSedan, larmSenast;
+        private System.Windows.Forms.Timer HideTimer = new System.Windows.Forms.Timer();
 
         public Windows()
         {
@@ -49,6 +53,60 @@ namespace JalnoNia
             FormBorderStyle = FormBorderStyle.None;
             Location = Point.Empty;
             BackgroundImageLayout = ImageLayout.Stretch;
+            HideTimer.Tick += new EventHandler(HideTimer_Tick);
+        }
+
+        /// <summary>
+        /// Called by WB.CheckForAlamsAndShowAlarmWindow on every input update with whether the alarm
+        /// condition holds. True (raise the screen now, its LarmSound played) once the condition has
+        /// held LarmFiltertid ms, and again every LarmIntervall seconds while it holds if
+        /// useLarmTimer; false otherwise, so the operator can leave a raised alarm screen.
+        /// </summary>
+        public bool LarmCheck(bool holds)
+        {
+            int nu = Environment.TickCount;
+            if (!holds)
+            {
+                larmHåller = larmVisad = false;
+                return false;
+            }
+            if (!larmHåller)
+            {
+                larmHåller = true;
+                larmSedan = nu;
+            }
+            if (nu - larmSedan < LarmFiltertid || (larmVisad && !(useLarmTimer && nu - larmSenast >= LarmIntervall * 1000)))
+                return false;
+            larmVisad = true;
+            larmSenast = nu;
+            if (LarmSound != "")
+                new Sound().Play(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\" + LarmSound);
+            return true;
+        }
+
+        /// <summary>With AutomaticHide, a screen that becomes visible hides itself after HideTimeInSec seconds.</summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            HideTimer.Enabled = false;
+            if (Visible && AutomaticHide && HideTimeInSec > 0)
+            {
+                HideTimer.Interval = HideTimeInSec * 1000;
+                HideTimer.Enabled = true;
+            }
+        }
+
+        private void HideTimer_Tick(object sender, EventArgs e)
+        {
+            try
+            {
+                HideTimer.Enabled = false;
+                Hide();
+            }
+            catch (Exception ex)
+            {
+                WB.NotifyAboutError("Windows.HideTimer_Tick", ex.Message);
+            }
         }
 
         /// <summary>Image file beside the executable shown behind the controls; "" clears it.</summary>

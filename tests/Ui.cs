@@ -104,7 +104,10 @@ namespace JalnoNia.Tests
             {
                 WhiteBoard wb = WhiteBoard.GetInstance();
                 if (wb.GrundForm == null)
-                    new global::JalnoNia.JalnoNia(WriteProject("")).Show();
+                {
+                    new global::JalnoNia.JalnoNia(WriteProject("", 0)).Show();
+                    WriteProject(windows, startsida);
+                }
                 if (wb.P != null)
                     wb.P.CloseAllWindows();
                 wb.P = new Project();
