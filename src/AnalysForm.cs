@@ -36,7 +36,7 @@ namespace JalnoNia
             foreach (DataGridViewColumn c in Tabell.Columns)
                 c.Width = 46;
             for (int id = 1; id <= 25; id++)
-                Tabell.Rows.Add(id);
+                Tabell.Rows.Add((object)id);
             Button Stäng = new Button();
             Stäng.SetBounds(640, 425, 150, 50);
             Stäng.Text = "Stäng";

@@ -1025,10 +1025,13 @@ namespace JalnoNia
                     if (ButtonType == BtnType.B_PDF)
                     {
                         // The process starts only when the document path exists under the
-                        // application directory.
+                        // application directory. Mono opens no documents itself, so on Linux the
+                        // desktop's opener xdg-open gets the path.
                         if (WB.FileExists(AppPath + "\\" + PDFPath))
                         {
-                            (new Process() { StartInfo = { FileName = AppPath + "\\" + PDFPath } }).Start();
+                            string doc = (AppPath + "\\" + PDFPath).Replace('\\', System.IO.Path.DirectorySeparatorChar);
+                            bool unix = System.IO.Path.DirectorySeparatorChar == '/';
+                            (new Process() { StartInfo = { FileName = unix ? "xdg-open" : doc, Arguments = unix ? "\"" + doc + "\"" : "" } }).Start();
                         }
                     }
 

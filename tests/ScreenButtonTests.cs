@@ -293,6 +293,23 @@ namespace JalnoNia.Tests
             Assert.Equal(Color.Red.ToArgb(), Ui.Get(() => Pixel(W(2), 50, 30)));
         }
 
+        [Fact]
+        public void PdfOpensItsDocumentWithTheSystemsOpener()
+        {
+            string bin = Path.Combine(Path.GetTempPath(), "i3opener"), got = Path.Combine(bin, "opened.txt");
+            Directory.CreateDirectory(bin);
+            File.Delete(got);
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" > " + got + "\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
+            File.WriteAllText(Path.Combine(Ui.Dir, "doc.pdf"), "%PDF-1.0");
+            Ui.Load(Win(1, Btn(1, "B_PDF", "<PDFPath>doc.pdf</PDFPath>")));
+            Ui.Run(() => { B(1, 1).MouseDownFunction(1); B(1, 1).MouseUpFunction(); });
+            Assert.True(Ui.WaitFor(() => File.Exists(got)));
+            Ui.Sleep(200);
+            Assert.Equal(Path.Combine(Ui.Dir, "doc.pdf"), File.ReadAllText(got).Trim());
+        }
+
         static int Pixel(Control c, int x, int y)
         {
             using (Bitmap bmp = new Bitmap(c.Width, c.Height))
