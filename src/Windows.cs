@@ -3,7 +3,9 @@
  * keeps a registry of its controls under the numbers 1..32 that the project file gives them; a
  * visual control also joins the screen's Controls. Lock and UnLock pass the key lock on to every
  * control that has one, releaseAllControlOnLeaveWindow lets go of what is held when another
- * screen is shown, and the video registry is started and stopped with the screen.
+ * screen is shown, and the video registry is started and stopped with the screen. As an alarm
+ * screen (LarmID > 0) it tells WB's alarm check when to raise it (filter time, sound, repeat), and
+ * with AutomaticHide it hides itself HideTimeInSec seconds after it is shown.
  */
 using System;
 using System.Collections.Generic;
