@@ -290,6 +290,7 @@ namespace JalnoNia
                                     Bild1.Anchor = AnchorStyles.Right;
                                     if (SignalInData > BitMax)
                                     {
+                                        this.Left = startLEFT;
                                         this.Width = MaxWidth;
                                     }
                                     else
@@ -318,6 +319,7 @@ namespace JalnoNia
                                     // branch with p = 1.
                                     if (SignalInData < BitMax)
                                     {
+                                        this.Left = startLEFT;
                                         this.Width = MaxWidth;
                                     }
                                     else

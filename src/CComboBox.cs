@@ -174,10 +174,9 @@ namespace JalnoNia
                 {
                     if (this.ChamberType == ChamberType.TypeA)
                     {
-                        // Walks cCode_In until it finds the shared code. The loop test reads the
-                        // array before the pos ≥ 256 check.
+                        // Walks cCode_In until it finds the shared code, stopping at position 255.
                         for (pos = 0; ((WB.Product_Chosen_A != cCode_In[pos])); pos++)
-                            if (pos >= 256)
+                            if (pos >= 255)
                                 break;
 
                         this.Text = cProduct_In[pos];
@@ -186,7 +185,7 @@ namespace JalnoNia
                     if (this.ChamberType == ChamberType.TypeB)
                     {
                         for (pos = 0; ((WB.Product_Chosen_B != cCode_In[pos])); pos++)
-                            if (pos >= 256)
+                            if (pos >= 255)
                                 break;
 
                         this.Text = cProduct_In[pos];
@@ -476,7 +475,7 @@ namespace JalnoNia
                 {
 
                     for (pos = 0; ((WB.Product_Chosen_A != cCode_In[pos])); pos++)
-                        if (pos >= 256)
+                        if (pos >= 255)
                             break;
                     string txt = cProduct_In[pos];
                     if (this.Text != txt)
@@ -486,7 +485,7 @@ namespace JalnoNia
                 if (this.ChamberType == ChamberType.TypeB)
                 {
                     for (pos = 0; ((WB.Product_Chosen_B != cCode_In[pos])); pos++)
-                        if (pos >= 256)
+                        if (pos >= 255)
                             break;
                     string txt = cProduct_In[pos];
                     if (this.Text != txt)

@@ -510,6 +510,9 @@ namespace JalnoNia
 
         private void JoyStick_Resize(object sender, EventArgs e)
         {
+            // A new size centres the marker again, as the images do when they are set.
+            cMarker.Top = Convert.ToInt32(this.Height / 2 - cMarker.Height / 2);
+            cMarker.Left = Convert.ToInt32(this.Width / 2 - cMarker.Width / 2);
         }
 
         /// <summary>
@@ -847,6 +850,7 @@ namespace JalnoNia
         /// <summary>Lets go of the marker when another screen is shown.</summary>
         public void releaseAllControlOnLeave()
         {
+            cBackground_MouseUp(this, null);
         }
     }
 }

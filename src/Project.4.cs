@@ -872,15 +872,15 @@ namespace JalnoNia
                             }
                         }
                         // Computed after the loop, so it uses the final X_BitMax and X_BitMin
-                        // whatever their order in the file. The subtraction and division are done
+                        // whatever their order in the file. The midpoint sum and division are done
                         // in integers before 0.5 is added, and Convert.ToInt32 rounds halves to
                         // the even neighbour. With X_BitMin 0 and X_BitMax 255, 255 / 2 is 127,
                         // plus 0.5 is 127.5, which becomes 128. With X_BitMax 253, 126.5 becomes
                         // 126.
-                        cJoyStick.X_Value = Convert.ToInt32((cJoyStick.X_BitMax - cJoyStick.X_BitMin) / 2 + 0.5);
+                        cJoyStick.X_Value = Convert.ToInt32((cJoyStick.X_BitMax + cJoyStick.X_BitMin) / 2 + 0.5);
                         // Y_Value uses the same integer division and half-to-even rounding on
                         // Y_BitMax and Y_BitMin.
-                        cJoyStick.Y_Value = Convert.ToInt32((cJoyStick.Y_BitMax - cJoyStick.Y_BitMin) / 2 + 0.5);
+                        cJoyStick.Y_Value = Convert.ToInt32((cJoyStick.Y_BitMax + cJoyStick.Y_BitMin) / 2 + 0.5);
                     }
                 }
             }
