@@ -99,16 +99,15 @@ namespace JalnoNia.Tests
         /// </summary>
         public static Project Load(string windows, int startsida = 1)
         {
-            string path = WriteProject(windows, startsida);
             Run(() =>
             {
                 WhiteBoard wb = WhiteBoard.GetInstance();
                 if (wb.GrundForm == null)
-                    new global::JalnoNia.JalnoNia(WriteProject("")).Show();
+                    new global::JalnoNia.JalnoNia(WriteProject("", 0)).Show();
                 if (wb.P != null)
                     wb.P.CloseAllWindows();
                 wb.P = new Project();
-                wb.P.LoadXML(path);
+                wb.P.LoadXML(WriteProject(windows, startsida));
             });
             return WB.P;
         }
