@@ -219,6 +219,9 @@ namespace JalnoNia
                     }
                     break;
 
+                // BOMECH in also waits at step 3 with the lift on; its step 4 pulses the
+                // distributor and stops 1000 ms later.
+                case Redskap_t.BOMECH:
                 case Redskap_t.SKIVMYLLARE:
                     // Jumps to step 4, the spring-pack stabilisation, which then runs on fixed
                     // timers of 1000 ms and 3000 ms to STOP.
