@@ -67,6 +67,10 @@ namespace JalnoNia
             WB.P.LoadXML(ProjectFile);
             ProjectLabel.Text = WB.P.Name;
             ShowStartScreen();
+            WB.TimeoutForm = new TimeOutForm();
+            WB.COM.Offline += new EventOffline(COM_Offline);
+            WB.COM.TimeOut += new EventTimeOut(COM_TimeOut);
+            WB.COM.Online += new EventOnline(COM_Online);
             WB.COM.Start();
             SettingsSaver.GetInstance().StartSettingSaverThread();
             FormClosing += new FormClosingEventHandler(JalnoNia_FormClosing);
@@ -86,6 +90,24 @@ namespace JalnoNia
         private void COM_ComStatusChanged(object sender, EventArgs e, E_ComStatus status)
         {
             StatusLabel.Text = WB.COM.PortName + ": " + status.ToString();
+        }
+
+        /// <summary>Lets Com go Offline, so that the link can be started again.</summary>
+        private void COM_Offline(object sender, EventArgs e)
+        {
+        }
+
+        /// <summary>The link is lost: says so and restarts it.</summary>
+        private void COM_TimeOut(object sender, EventArgs e)
+        {
+            WB.TimeoutForm.Show();
+            WB.COM.Stop();
+            WB.COM.Start();
+        }
+
+        private void COM_Online(object sender, EventArgs e)
+        {
+            WB.TimeoutForm.Hide();
         }
 
         private void StartButton_Click(object sender, EventArgs e)

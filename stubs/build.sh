@@ -4,3 +4,6 @@ set -eu
 cd "$(dirname "$0")"
 mkdir -p bin
 gcc -shared -fPIC -O2 -o bin/libptyshim.so ptyshim.c -ldl
+# The CAN card's driver and the machine's controller (issue 4).
+gcc -shared -fPIC -O2 -o bin/libcalnoria.so calnoria.c
+gcc -O2 -o bin/controller controller.c
