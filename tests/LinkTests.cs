@@ -154,9 +154,10 @@ namespace JalnoNia.Tests
         }
 
         [Fact]
-        public void AnUpdatedSettingIsWrittenToTheCard()
+        public void AnUpdatedSettingIsWrittenToTheCardAndReadBack()
         {
             Connect("COM");
+            CValueTextImgSettings asker = null;
             Ui.Run(() =>
             {
                 CValueTextImgSettings s = new CValueTextImgSettings();
@@ -166,6 +167,14 @@ namespace JalnoNia.Tests
                 Ui.WB.COM.OnValueTextSettingUpdated(s, EventArgs.Empty);
             });
             Assert.True(Printed("inst 7 42", 3000));
+            Ui.Run(() =>
+            {
+                asker = new CValueTextImgSettings();
+                asker.BitMax = 255;
+                asker.NedtrycktID = 7;
+                Ui.WB.COM.OnAskForValueTextSettingData(asker, EventArgs.Empty);
+            });
+            Assert.True(Ui.WaitFor(() => asker.BitValue == 42, 3000));
         }
 
         [Fact]
