@@ -15,7 +15,6 @@ namespace JalnoNia
     {
         private WhiteBoard WB;
         private volatile object körning;
-        private uint kanal;
         private int handle;
         private Thread tråd;
 
@@ -42,7 +41,6 @@ namespace JalnoNia
                 return false;
             }
             if (handle < 0) return false;
-            kanal = port;
             object run = new object();
             körning = run;
             tråd = new Thread(() => Run(run, handle));
@@ -54,7 +52,7 @@ namespace JalnoNia
 
         public void Stop(uint port)
         {
-            if (körning == null || port != kanal) return;
+            if (körning == null) return;
             körning = null;
             tråd.Join(500);
             CAN_Close(handle);
@@ -81,7 +79,9 @@ namespace JalnoNia
                 {
                     uint id;
                     byte dlc;
-                    if (CAN_Read(h, out id, out dlc, data, 50) != 1) continue;
+                    int r = CAN_Read(h, out id, out dlc, data, 50);
+                    if (r < 0) Thread.Sleep(10);
+                    if (r != 1) continue;
                     if (id == 0x080 && dlc == 3)
                         cf.Huvud((ushort)(data[0] | data[1] << 8), data[2] != 0, ref laddare, ref online, giltig);
                     if (id > 0x100 && id <= 0x100 + 25 && dlc == 8)

@@ -13,7 +13,9 @@
  *   'S' controller -> panel, the answer to 'W' and 'R': setting number, the value the card holds.
  */
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO.Ports;
 using System.Threading;
 using System.Windows.Forms;
@@ -29,8 +31,38 @@ namespace JalnoNia
         public TransferMode Transfer;
         public PRIORITY Priority;
         public DuplexMode Duplex;
-        public volatile CValueTextImgSettings SendValueTextSettingDataToCard;
-        public volatile CValueTextImgSettings TriggaUppdateringAvValueTextSettingData;
+        private ConcurrentQueue<CValueTextImgSettings> skrivna = new ConcurrentQueue<CValueTextImgSettings>();
+        private ConcurrentQueue<CValueTextImgSettings> frågade = new ConcurrentQueue<CValueTextImgSettings>();
+
+        /// <summary>A settings field whose value goes to the card in the next cycle; each one handed over is sent. Gives the last one not yet sent; null clears them.</summary>
+        public CValueTextImgSettings SendValueTextSettingDataToCard
+        {
+            get { return Sist(skrivna); }
+            set { Lägg(skrivna, value); }
+        }
+
+        /// <summary>A settings field that asks the card for its value in the next cycle, the same way.</summary>
+        public CValueTextImgSettings TriggaUppdateringAvValueTextSettingData
+        {
+            get { return Sist(frågade); }
+            set { Lägg(frågade, value); }
+        }
+
+        private static CValueTextImgSettings Sist(ConcurrentQueue<CValueTextImgSettings> kö)
+        {
+            CValueTextImgSettings sist = null;
+            foreach (CValueTextImgSettings s in kö) sist = s;
+            return sist;
+        }
+
+        private static void Lägg(ConcurrentQueue<CValueTextImgSettings> kö, CValueTextImgSettings s)
+        {
+            CValueTextImgSettings bort;
+            if (s == null)
+                while (kö.TryDequeue(out bort)) { }
+            else if (!kö.Contains(s))
+                kö.Enqueue(s);
+        }
 
         /// <summary>The current run; StopCom clears it and so ends RunCom and silences its queued events.</summary>
         private volatile object körning;
@@ -52,7 +84,7 @@ namespace JalnoNia
             Func<bool> giltig = () => körning == run;
             bool online = false;
             int laddare = -1;
-            Dictionary<byte, CValueTextImgSettings> väntande = new Dictionary<byte, CValueTextImgSettings>();
+            List<CValueTextImgSettings> väntande = new List<CValueTextImgSettings>();
             List<byte> buf = new List<byte>();
             byte[] tmp = new byte[512];
             SerialPort port = null;
@@ -74,18 +106,13 @@ namespace JalnoNia
                         List<byte> data = new List<byte>();
                         foreach (byte[] block in Utdata()) data.AddRange(block);
                         Skicka(port, 'U', data.ToArray());
-                        CValueTextImgSettings s = SendValueTextSettingDataToCard;
-                        if (s != null)
-                        {
-                            SendValueTextSettingDataToCard = null;
-                            väntande[s.NedtrycktID] = s;
+                        // The card's answer to a write is not applied: the field may have stepped on since.
+                        CValueTextImgSettings s;
+                        while (skrivna.TryDequeue(out s))
                             Skicka(port, 'W', new byte[] { s.NedtrycktID, s.BitValue });
-                        }
-                        s = TriggaUppdateringAvValueTextSettingData;
-                        if (s != null)
+                        while (frågade.TryDequeue(out s))
                         {
-                            TriggaUppdateringAvValueTextSettingData = null;
-                            väntande[s.NedtrycktID] = s;
+                            väntande.Add(s);
                             Skicka(port, 'R', new byte[] { s.NedtrycktID });
                         }
                         int slut = Environment.TickCount + 100;
@@ -114,13 +141,13 @@ namespace JalnoNia
                                     Huvud((ushort)(f[2] | f[3] << 8), f[4] != 0, ref laddare, ref online, giltig);
                                     for (int i = 5; i + 9 <= len + 1; i += 9) Indata(f, i);
                                 }
-                                if (f[1] == 'S' && len == 5 && väntande.TryGetValue(f[4], out s))
-                                {
-                                    väntande.Remove(f[4]);
-                                    CValueTextImgSettings c = s;
-                                    byte v = f[5];
-                                    Raise(WB, giltig, () => c.setCardValue(v));
-                                }
+                                if (f[1] == 'S' && len == 5)
+                                    foreach (CValueTextImgSettings c in väntande.FindAll(p => p.NedtrycktID == f[4]))
+                                    {
+                                        väntande.Remove(c);
+                                        byte v = f[5];
+                                        Raise(WB, giltig, () => c.setCardValue(v));
+                                    }
                             }
                         }
                     }

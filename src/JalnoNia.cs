@@ -125,6 +125,7 @@ namespace JalnoNia
         private void JalnoNia_FormClosing(object sender, FormClosingEventArgs e)
         {
             SettingsSaver.GetInstance().StopSettingsSaverThread();
+            WB.P.SaveComponentValues();
             WB.COM.Stop();
             if (WB.Victron != null)
                 WB.Victron.Stop();

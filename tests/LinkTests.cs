@@ -100,6 +100,8 @@ namespace JalnoNia.Tests
             EventInDataChanged h = ids => { if (ids[5] && !ids[24] && Ui.WB.getInData(6, 2) == 77) raised = true; };
             Ui.Run(() =>
             {
+                // Module 6 is an input module here: the controller reports an output module's outputs as its inputs.
+                Ui.WB.setAktivaUt(6, false);
                 Ui.WB.COM.InDataChanged += h;
                 Ui.WB.SetDataToSend(5, 1, 200);
             });
