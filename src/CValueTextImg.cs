@@ -1179,9 +1179,7 @@ namespace JalnoNia
         /// <summary>Lets go of a held + or - when another screen is shown.</summary>
         public void releaseAllControlOnLeave()
         {
-            ClickTimer.Enabled = false;
-            ChangeStepTimer.Enabled = false;
-            Pushed = false;
+            cInc_MouseUp(this, null);
         }
     }
 }
