@@ -118,6 +118,16 @@ namespace JalnoNia.Tests
         }
 
         [Fact]
+        public void LinesTypedAtOnceAllReachTheController()
+        {
+            Connect("COM");
+            controller.StandardInput.Write("6 3 11\n6 4 12\n");
+            controller.StandardInput.Flush();
+            Assert.True(Ui.WaitFor(() => Ui.WB.getInData(6, 3) == 11 && Ui.WB.getInData(6, 4) == 12));
+            Ui.Run(() => { Ui.WB.setInData(6, 3, 0); Ui.WB.setInData(6, 4, 0); });
+        }
+
+        [Fact]
         public void SilenceShowsTheTimeOutFormAndARestartedControllerBringsTheLinkBack()
         {
             Connect("COM");
