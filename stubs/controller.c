@@ -73,6 +73,7 @@ int main(int argc, char **argv)
     if (argc < 3) { fprintf(stderr, "usage: controller SERIALPORT UDPPORT [PASSKEY]\n"); return 2; }
     key = argc > 3 ? atoi(argv[3]) : 0;
     setvbuf(stdout, NULL, _IOLBF, 0);
+    setvbuf(stdin, NULL, _IONBF, 0); /* lines left in a stdio buffer would wait for the next poll */
     int fd = open(argv[1], O_RDWR | O_NOCTTY);
     if (fd < 0) { perror(argv[1]); return 1; }
     tcflush(fd, TCIOFLUSH);

@@ -39,6 +39,8 @@ namespace JalnoNia.Tests
             // The main form, as the program starts it, on a project with a screen to show.
             Ui.Run(() => { if (Ui.WB.GrundForm == null) new global::JalnoNia.JalnoNia(Ui.WriteProject(Screen)).Show(); });
             Ui.Load(Screen);
+            // Earlier tests' outputs (a valdator's modules 5 and 6) would overwrite the inputs typed here, as the controller echoes its outputs.
+            Ui.Run(() => { for (byte m = 1; m <= 25; m++) Ui.WB.setAktivaUt(m, false); });
             oldPort = Ui.Get(() => Ui.WB.COM.PortName);
         }
 
