@@ -34,7 +34,8 @@ else
 fi
 app_pid=$!
 unset LD_PRELOAD
-trap 'kill $app_pid $pids 2>/dev/null' EXIT
+# Under xvfb-run the program and its Xvfb are that script's children, which killing it leaves running.
+trap 'kill $(pgrep -P $app_pid) $app_pid $pids 2>/dev/null' EXIT
 while kill -0 $app_pid 2>/dev/null; do
   echo "Stand-in controller: type ID PORT VALUE or charger 0|1; Ctrl-D stops it."
   stubs/bin/controller $pty.peer ${CAN_PORT:-5500} || true
