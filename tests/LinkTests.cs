@@ -39,6 +39,8 @@ namespace JalnoNia.Tests
             // The main form, as the program starts it, on a project with a screen to show.
             Ui.Run(() => { if (Ui.WB.GrundForm == null) new global::JalnoNia.JalnoNia(Ui.WriteProject(Screen)).Show(); });
             Ui.Load(Screen);
+            // Earlier tests' outputs (a valdator's modules 5 and 6) would overwrite the inputs typed here, as the controller echoes its outputs.
+            Ui.Run(() => { for (byte m = 1; m <= 25; m++) Ui.WB.setAktivaUt(m, false); });
             oldPort = Ui.Get(() => Ui.WB.COM.PortName);
         }
 
@@ -117,6 +119,16 @@ namespace JalnoNia.Tests
                 Ui.WB.setAktivaUt(5, false);
                 Ui.WB.setInData(6, 2, 0);
             });
+        }
+
+        [Fact]
+        public void LinesTypedAtOnceAllReachTheController()
+        {
+            Connect("COM");
+            controller.StandardInput.Write("6 3 11\n6 4 12\n");
+            controller.StandardInput.Flush();
+            Assert.True(Ui.WaitFor(() => Ui.WB.getInData(6, 3) == 11 && Ui.WB.getInData(6, 4) == 12));
+            Ui.Run(() => { Ui.WB.setInData(6, 3, 0); Ui.WB.setInData(6, 4, 0); });
         }
 
         [Fact]
