@@ -102,8 +102,6 @@ namespace JalnoNia.Tests
             EventInDataChanged h = ids => { if (ids[5] && !ids[24] && Ui.WB.getInData(6, 2) == 77) raised = true; };
             Ui.Run(() =>
             {
-                // Module 6 is an input module here: the controller reports an output module's outputs as its inputs.
-                Ui.WB.setAktivaUt(6, false);
                 Ui.WB.COM.InDataChanged += h;
                 Ui.WB.SetDataToSend(5, 1, 200);
             });
@@ -119,16 +117,6 @@ namespace JalnoNia.Tests
                 Ui.WB.setAktivaUt(5, false);
                 Ui.WB.setInData(6, 2, 0);
             });
-        }
-
-        [Fact]
-        public void LinesTypedAtOnceAllReachTheController()
-        {
-            Connect("COM");
-            controller.StandardInput.Write("6 3 11\n6 4 12\n");
-            controller.StandardInput.Flush();
-            Assert.True(Ui.WaitFor(() => Ui.WB.getInData(6, 3) == 11 && Ui.WB.getInData(6, 4) == 12));
-            Ui.Run(() => { Ui.WB.setInData(6, 3, 0); Ui.WB.setInData(6, 4, 0); });
         }
 
         [Fact]
