@@ -124,6 +124,10 @@ namespace JalnoNia
 
         private void JalnoNia_FormClosing(object sender, FormClosingEventArgs e)
         {
+            WB.COM.ComStatusChanged -= new EventComStatusChanged(COM_ComStatusChanged);
+            WB.COM.Offline -= new EventOffline(COM_Offline);
+            WB.COM.TimeOut -= new EventTimeOut(COM_TimeOut);
+            WB.COM.Online -= new EventOnline(COM_Online);
             SettingsSaver.GetInstance().StopSettingsSaverThread();
             WB.P.SaveComponentValues();
             WB.COM.Stop();

@@ -15,12 +15,6 @@ namespace JalnoNia.Tests
 {
     public class GaugeGraphComboChamberTests
     {
-        public GaugeGraphComboChamberTests()
-        {
-            // The main form shows its start screen when it starts: give it one, whichever test comes first.
-            Ui.Run(() => { if (Ui.WB.GrundForm == null) new global::JalnoNia.JalnoNia(Ui.WriteProject("<Window><WinID>1</WinID></Window>")).Show(); });
-        }
-
         private static string Png(string name, Color c, int w = 100, int h = 100)
         {
             using (Bitmap b = new Bitmap(w, h))

@@ -36,8 +36,6 @@ namespace JalnoNia.Tests
             // The CAN card's driver sits beside the program, here xunit's shadow copy of it (once: it may be loaded).
             if (!File.Exists(Path.Combine(Ui.Dir, "libcalnoria.so")))
                 File.Copy(Stubs + "/libcalnoria.so", Path.Combine(Ui.Dir, "libcalnoria.so"));
-            // The main form, as the program starts it, on a project with a screen to show.
-            Ui.Run(() => { if (Ui.WB.GrundForm == null) new global::JalnoNia.JalnoNia(Ui.WriteProject(Screen)).Show(); });
             Ui.Load(Screen);
             // Earlier tests' outputs (a valdator's modules 5 and 6) would overwrite the inputs typed here, as the controller echoes its outputs.
             Ui.Run(() => { for (byte m = 1; m <= 25; m++) Ui.WB.setAktivaUt(m, false); });
@@ -51,7 +49,6 @@ namespace JalnoNia.Tests
                 WhiteBoard WB = Ui.WB;
                 WB.COM.Stop();
                 WB.COM.PortName = oldPort;
-                WB.COM.Start();
                 WB.InPasskey = 0;
             });
             controller.Kill();

@@ -270,7 +270,9 @@ namespace JalnoNia.Tests
         {
             WhiteBoard WB = Ui.WB;
             string path = Ui.WriteProject(Win(1, Btn(1, "B_CLICK", Out(10, 1, 5))));
-            Ui.Run(() => { WB.AnvändTangentlås = true; File.Delete(Path.Combine(Ui.Dir, "Ini.xml")); new global::JalnoNia.JalnoNia(path).Show(); });
+            global::JalnoNia.JalnoNia before = Ui.Get(() => WB.GrundForm);
+            Ui.Run(() => { WB.AnvändTangentlås = true; File.Delete(Path.Combine(Ui.Dir, "Ini.xml")); });
+            global::JalnoNia.JalnoNia form = Ui.StartProgram(path);
             Assert.True(Ui.Get(() => WB.P.Locked && B(1, 1).Locked));
             Ui.Run(() => { B(1, 1).MouseDownFunction(1); });
             Assert.Equal(0, Ut(10, 1));
@@ -279,7 +281,8 @@ namespace JalnoNia.Tests
             Assert.True(Ui.Get(() => !WB.P.Locked && !B(1, 1).Locked && WB.lockedForm.IsDisposed));
             Ui.Run(() => { B(1, 1).MouseDownFunction(1); });
             Assert.Equal(5, Ut(10, 1));
-            Ui.Run(() => { B(1, 1).MouseUpFunction(); WB.COM.Stop(); });
+            Ui.Run(() => { B(1, 1).MouseUpFunction(); });
+            Ui.EndProgram(form, before);
             File.Delete(Path.Combine(Ui.Dir, "Ini.xml"));
         }
 

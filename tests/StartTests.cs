@@ -14,12 +14,13 @@ namespace JalnoNia.Tests
         [Fact]
         public void StartLoadsTheProjectAndShowsTheStartScreen()
         {
-            string path = Ui.WriteProject(TwoScreens, 2);
-            Ui.Run(() => new global::JalnoNia.JalnoNia(path).Show());
+            global::JalnoNia.JalnoNia before = Ui.Get(() => Ui.WB.GrundForm);
+            global::JalnoNia.JalnoNia form = Ui.StartProgram(Ui.WriteProject(TwoScreens, 2));
             Assert.True(Ui.Get(() => Ui.WB.P.W[0] != null && Ui.WB.P.W[1] != null));
             Assert.True(Ui.Get(() => Ui.WB.P.getWindow(2).Visible));
             Assert.False(Ui.Get(() => Ui.WB.P.getWindow(1).Visible));
             Assert.Equal("Two", Ui.Get(() => Ui.WB.P.getWindow(2).WinName));
+            Ui.EndProgram(form, before);
         }
 
         [Fact]

@@ -103,11 +103,11 @@ namespace JalnoNia.Tests
         /// </summary>
         public static Project Load(string windows, int startsida = 1)
         {
+            if (Get(() => WhiteBoard.GetInstance().GrundForm == null))
+                StartProgram(WriteProject("", 0));
             Run(() =>
             {
                 WhiteBoard wb = WhiteBoard.GetInstance();
-                if (wb.GrundForm == null)
-                    new global::JalnoNia.JalnoNia(WriteProject("", 0)).Show();
                 if (wb.P != null)
                     wb.P.CloseAllWindows();
                 File.Delete(Path.Combine(Dir, "ComponentValues.xml"));
@@ -115,6 +115,31 @@ namespace JalnoNia.Tests
                 wb.P.LoadXML(WriteProject(windows, startsida));
             });
             return WB.P;
+        }
+
+        /// <summary>
+        /// Starts the program's main form on the project file path, as Main does, and stops its link
+        /// on the Ini.xml port, where no controller answers: the tests that need the link start it.
+        /// </summary>
+        public static global::JalnoNia.JalnoNia StartProgram(string path)
+        {
+            return Get(() =>
+            {
+                global::JalnoNia.JalnoNia form = new global::JalnoNia.JalnoNia(path);
+                form.Show();
+                WhiteBoard.GetInstance().COM.Stop();
+                return form;
+            });
+        }
+
+        /// <summary>Quits a main form that a test started and gives the other tests back the one before it.</summary>
+        public static void EndProgram(global::JalnoNia.JalnoNia form, global::JalnoNia.JalnoNia before)
+        {
+            Run(() =>
+            {
+                form.Close();
+                WhiteBoard.GetInstance().GrundForm = before;
+            });
         }
 
         /// <summary>The errors logged in Errors.xml beside the program.</summary>
