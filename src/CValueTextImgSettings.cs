@@ -33,6 +33,9 @@ namespace JalnoNia
             }
         }
 
+        /// <summary>The card setting's number; unlike the base's NedtrycktID it names no output module.</summary>
+        public new byte NedtrycktID { get; set; }
+
         public new string Text1 { get { return texts[0]; } set { setText(0, value); } }
         public string Text2 { get { return texts[1]; } set { setText(1, value); } }
         public new string Text3 { get { return texts[2]; } set { setText(2, value); } }

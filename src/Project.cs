@@ -170,7 +170,9 @@ namespace JalnoNia
 						}
 						// The order is Show, BringToFront, set WB.New_window, Focus, and then
 						// start the target's video streams. The streams start only after the other
-						// screens have stopped theirs.
+						// screens have stopped theirs. A screen still shown is hidden first, so it is
+						// shown anew: its hide time and its settings fields start over.
+						if(this.getWindow(pos).Visible) this.getWindow(pos).Hide();
 						this.getWindow(pos).Show();
 						this.getWindow(pos).BringToFront();
 						WB.New_window = 2;

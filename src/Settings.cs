@@ -96,13 +96,19 @@ namespace JalnoNia
         {
             try
             {
+                // Every field is converted before anything changes, so a refused OK changes nothing.
+                int baud = Convert.ToInt32(Baud.Text);
+                DuplexMode duplex = (DuplexMode)Duplex.SelectedItem;
+                TransferMode kabel = (TransferMode)Kabel.SelectedItem;
+                ushort passkey = Convert.ToUInt16(Passkey.Text);
+                PRIORITY priority = (PRIORITY)Priority.SelectedItem;
                 WB.COM.PortName = ComPort.Text;
-                WB.COM.BaudRate = Convert.ToInt32(Baud.Text);
-                WB.COM.Duplex = (DuplexMode)Duplex.SelectedItem;
-                WB.COM.Transfer = (TransferMode)Kabel.SelectedItem;
-                WB.OutPasskey = Convert.ToUInt16(Passkey.Text);
+                WB.COM.BaudRate = baud;
+                WB.COM.Duplex = duplex;
+                WB.COM.Transfer = kabel;
+                WB.OutPasskey = passkey;
                 WB.AnvändTangentlås = KeyLock.Checked;
-                WB.COM.Priority = (PRIORITY)Priority.SelectedItem;
+                WB.COM.Priority = priority;
                 WB.COM.StopSendWhenChargerDisconneced = StopSend.Checked;
                 WB.P.SaveIniToXML();
                 WB.COM.Stop();

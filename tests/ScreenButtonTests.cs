@@ -207,9 +207,10 @@ namespace JalnoNia.Tests
             Assert.Equal(77, WB.OutPasskey);
             Assert.Contains(">19200<", File.ReadAllText(Path.Combine(Ui.Dir, "Ini.xml")));
             Assert.False(Ui.Get(() => WB.Setting.Visible));
-            Ui.Run(() => { WB.Setting.Show(); WB.Setting.Baud.Text = "abc"; WB.Setting.OK.PerformClick(); });
+            string port = WB.COM.PortName;
+            Ui.Run(() => { WB.Setting.Show(); WB.Setting.ComPort.Text = "COM9"; WB.Setting.Baud.Text = "abc"; WB.Setting.OK.PerformClick(); });
             Assert.True(Ui.Get(() => WB.Setting.Visible));
-            Assert.Equal(19200, WB.COM.BaudRate);
+            Assert.Equal(new object[] { 19200, port }, new object[] { WB.COM.BaudRate, WB.COM.PortName });
             Ui.Run(() => { WB.Setting.Hide(); WB.COM.BaudRate = baud; WB.OutPasskey = 0; WB.COM.Stop(); });
             File.Delete(Path.Combine(Ui.Dir, "Ini.xml"));
         }
@@ -256,11 +257,16 @@ namespace JalnoNia.Tests
         }
 
         [Fact]
-        public void AutomaticHideHidesTheScreenAfterItsTime()
+        public void AScreenShownAgainHidesAfterItsFullTimeAndItsSettingsFieldsAskTheCard()
         {
-            Ui.Load(Win(1, "") + Win(2, "<AutomaticHide>-1</AutomaticHide><AutomaticHideTime>1</AutomaticHideTime>"));
+            Ui.Load(Win(1, "") + Win(2, "<AutomaticHide>-1</AutomaticHide><AutomaticHideTime>2</AutomaticHideTime>" +
+                "<ValueTextSettings><VTSNr>1</VTSNr><Text1>Av</Text1><Text2>På</Text2><NedtrycktID>7</NedtrycktID></ValueTextSettings>"));
+            ComFunc f = Ui.Get(() => Ui.WB.COM.comFunc);
             Ui.Run(() => Ui.WB.P.ShowWindow(2));
-            Ui.Sleep(500);
+            Ui.Sleep(1200);
+            Ui.Run(() => { Ui.WB.P.ShowWindow(1); f.TriggaUppdateringAvValueTextSettingData = null; Ui.WB.P.ShowWindow(2); });
+            Assert.NotNull(Ui.Get(() => f.TriggaUppdateringAvValueTextSettingData));
+            Ui.Sleep(1200);
             Assert.True(Ui.Get(() => W(2).Visible));
             Assert.True(Ui.WaitFor(() => !W(2).Visible, 2000));
         }

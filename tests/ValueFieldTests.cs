@@ -273,6 +273,16 @@ namespace JalnoNia.Tests
         }
 
         [Fact]
+        public void ValueTextSettingsMarksNoOutputModule()
+        {
+            Ui.Run(() => Ui.WB.setAktivaUt(7, false));
+            Ui.Load(Win(Settings));
+            CValueTextImgSettings s = Ui.Get(() => Find<CValueTextImgSettings>());
+            Ui.Run(() => Press(s, "cInc_Click"));
+            Assert.False(Ui.Get(() => Ui.WB.getAktivaUt(7)));
+        }
+
+        [Fact]
         public void ValueTextSettingsShowsTheCardsValueWithoutSendingItBack()
         {
             Ui.Load(Win(Settings));
