@@ -35,7 +35,7 @@ namespace JalnoNia
         private Label cKnappText;
         private bool cVisaText;
         private string cSoundFile;
-        private string cNotificationSound;
+        private string cNotificationSound = "";
         private bool cLoopNotification;
         private int cLoopNotificationInterval;
         private int cLink;
@@ -261,6 +261,8 @@ namespace JalnoNia
                         Pen myPen = new Pen(cFärgPåRam, cTjocklekPåRam);
                         Graphics tegn = Graphics.FromImage(Bild1_Marked);
                         tegn.DrawRectangle(myPen, 0, 0, Bild1_Marked.Width, Bild1_Marked.Height);
+                        tegn.Dispose();
+                        myPen.Dispose();
                     }
                     else
                     {
@@ -294,6 +296,8 @@ namespace JalnoNia
                         Pen myPen = new Pen(cFärgPåRam, cTjocklekPåRam);
                         Graphics tegn = Graphics.FromImage(Bild2_Marked);
                         tegn.DrawRectangle(myPen, 0, 0, Bild2_Marked.Width, Bild2_Marked.Height);
+                        tegn.Dispose();
+                        myPen.Dispose();
                     }
                     else
                     {
@@ -1085,6 +1089,7 @@ namespace JalnoNia
                                             MessageBox.Show("Wrong password", "Wrong password", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                                         }
                                     }
+                                    CPF.Dispose();
                                 }
                                 else
                                 {

@@ -333,14 +333,13 @@ namespace JalnoNia
 
                     // Position across the width as a fraction, e.g. x 50 on a 200-pixel panel
                     // gives 0.25; with X_BitMin 0 and X_BitMax 100 that becomes 0.25 * 100 + 0.5 =
-                    // 25.5, truncated to 25. The fraction is scaled by the span alone, without
-                    // adding X_BitMin.
+                    // 25.5, truncated to 25. The scaled fraction is added to X_BitMin.
                     float xPosProcentuellt = (float)xPos / (float)this.Width; 
 
                     // X - prevent Div ZERO.
                     if (X_BitMax > X_BitMin)
                     {
-                        tmpX_NedtrycktMinMax = (int)((xPosProcentuellt * (X_BitMax - X_BitMin)) + 0.5);
+                        tmpX_NedtrycktMinMax = (int)(X_BitMin + (xPosProcentuellt * (X_BitMax - X_BitMin)) + 0.5);
                     }
                     else
                     {
@@ -376,7 +375,7 @@ namespace JalnoNia
                     // Y - Prevent Div ZERO.
                     if (Y_BitMax > Y_BitMin)
                     {
-                        tmpY_NedtrycktMinMax = (int)((yPosProcentuellt * (Y_BitMax - Y_BitMin)) + 0.5);
+                        tmpY_NedtrycktMinMax = (int)(Y_BitMin + (yPosProcentuellt * (Y_BitMax - Y_BitMin)) + 0.5);
                     }
                     else
                     {

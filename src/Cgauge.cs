@@ -168,7 +168,7 @@ namespace JalnoNia
 
                         if (c_background1.Image != null)
                         {
-                            c_background1.Dispose();
+                            c_background1.Image.Dispose();
                         }
 
                         c_background1_str = value;
@@ -210,7 +210,7 @@ namespace JalnoNia
 
                         if (c_background2.Image != null)
                         {
-                            c_background2.Dispose();
+                            c_background2.Image.Dispose();
                         }
 
                         c_background2_str = value;
@@ -367,7 +367,7 @@ namespace JalnoNia
 
                         if (c_needle.Image != null)
                         {
-                            c_needle.Dispose();
+                            c_needle.Image.Dispose();
                         }
 
                         c_needle_str = value;
@@ -711,11 +711,9 @@ namespace JalnoNia
                     // drawing fails.
                     c_BitValue = value;
 
-                    // Releases the previous frame before a new clone is made.
-                    if (OffScreenBackground != null)
-                    {
-                        OffScreenBackground.Dispose();
-                    }
+                    // The previous frame stays on show until a new one replaces it, and is
+                    // released then; with no background chosen nothing is drawn.
+                    OffScreenBackground = null;
 
 
                     // Every case follows the same pattern and differs only in the comparison.
@@ -962,8 +960,16 @@ namespace JalnoNia
                     OnScreenObject.DrawLine(myPen, c_Origo_X, c_Origo_Y, System.Convert.ToInt32(System.Math.Cos(Vinkel) * NeedleLength) + c_Origo_X,
                         System.Convert.ToInt32(System.Math.Sin(Vinkel) * NeedleLength) + c_Origo_Y);
 
-                    // Hands the composed frame to the visible picture box.
+                    OnScreenObject.Dispose();
+
+                    // Hands the composed frame to the visible picture box and releases the one
+                    // it showed.
+                    Image shown = OnScreenBackground.Image;
                     OnScreenBackground.Image = OffScreenBackground;
+                    if (shown != null)
+                    {
+                        shown.Dispose();
+                    }
 
                     
                 }

@@ -97,31 +97,33 @@ namespace JalnoNia
             Update_time.Enabled = false;
 
             string Sekunder;
+            // One reading of the clock, so the fields belong to the same moment.
+            System.DateTime Now = System.DateTime.Now;
 
             
             // Each field is zero-padded to two digits, e.g. 9:05:03 becomes 09:05:03, or 09:05
             // when seconds are hidden.
-            if (System.DateTime.Now.Hour < 10)
-                Sekunder = "0" + System.DateTime.Now.Hour;
+            if (Now.Hour < 10)
+                Sekunder = "0" + Now.Hour;
             else
-                Sekunder = Convert.ToString(System.DateTime.Now.Hour);
+                Sekunder = Convert.ToString(Now.Hour);
 
 
             Sekunder += ":";
 
-            if (System.DateTime.Now.Minute < 10)
-                Sekunder += "0" + System.DateTime.Now.Minute;
+            if (Now.Minute < 10)
+                Sekunder += "0" + Now.Minute;
             else
-                Sekunder += System.DateTime.Now.Minute;
+                Sekunder += Now.Minute;
 
             if (VisaSekunder == true)
             {
                 Sekunder += ":";
 
-                if (System.DateTime.Now.Second < 10)
-                    Sekunder += "0" + System.DateTime.Now.Second;
+                if (Now.Second < 10)
+                    Sekunder += "0" + Now.Second;
                 else
-                    Sekunder += System.DateTime.Now.Second;
+                    Sekunder += Now.Second;
             }
 
             cText1.Text = Sekunder;

@@ -53,8 +53,23 @@ namespace JalnoNia.Tests
         [InlineData(200, 85, 50, true)]
         public void GaugeNeedleFollowsItsInputWithTheAlarmBackgroundUnderItsCondition(byte value, int tipX, int tipY, bool alarm)
         {
+            Bitmap shot = GaugeShot(true, value);
+            Assert.True(Dark(shot.GetPixel(tipX, tipY)), "needle tip at " + tipX + "," + tipY);
+            Assert.Equal(alarm ? Color.Red.ToArgb() : Color.White.ToArgb(), shot.GetPixel(5, 95).ToArgb());
+        }
+
+        // With no alarm image the frame on show stays under the alarm condition.
+        [Fact]
+        public void GaugeWithoutAlarmImageKeepsItsFrameUnderItsCondition()
+        {
+            Bitmap shot = GaugeShot(false, 100);
+            Assert.True(Dark(shot.GetPixel(15, 50)));
+        }
+
+        private static Bitmap GaugeShot(bool alarmImage, byte value)
+        {
             Ui.Load("<Window><WinID>1</WinID><Gauge><Nr>1</Nr><Background1>" + Png("g1.png", Color.White) + "</Background1>" +
-                "<Background2>" + Png("g2.png", Color.Red) + "</Background2><ID>3</ID><Port>1</Port><LarmID>3</LarmID><LarmPort>1</LarmPort>" +
+                (alarmImage ? "<Background2>" + Png("g2.png", Color.Red) + "</Background2>" : "") + "<ID>3</ID><Port>1</Port><LarmID>3</LarmID><LarmPort>1</LarmPort>" +
                 "<TriggVal>GREATER_THEN</TriggVal><LarmValue>80</LarmValue><Origo_X>50</Origo_X><Origo_Y>50</Origo_Y><RotationMedurs>-1</RotationMedurs>" +
                 "<BitMin>0</BitMin><BitMax>100</BitMax><MinVinkel>180</MinVinkel><MaxVinkel>0</MaxVinkel><NeedleLength>40</NeedleLength>" +
                 "<Width>100</Width><Height>100</Height></Gauge></Window>");
@@ -62,8 +77,7 @@ namespace JalnoNia.Tests
             Input(3, 1, value);
             Bitmap shot = Ui.Get(() => new Bitmap(((PictureBox)gauge.Controls[0]).Image));
             Input(3, 1, 0);
-            Assert.True(Dark(shot.GetPixel(tipX, tipY)), "needle tip at " + tipX + "," + tipY);
-            Assert.Equal(alarm ? Color.Red.ToArgb() : Color.White.ToArgb(), shot.GetPixel(5, 95).ToArgb());
+            return shot;
         }
 
         private static CBarGraph Bar(string dir, byte min, byte max)
@@ -93,6 +107,7 @@ namespace JalnoNia.Tests
         [InlineData("DIR_RIGHT", 200, 0, 50, 75, 10)]
         [InlineData("DIR_RIGHT", 200, 0, 0, 100, 10)]
         [InlineData("DIR_LEFT", 0, 100, 250, 100, 110)]
+        [InlineData("DIR_LEFT", 200, 20, 10, 100, 110)]
         public void BarGraphExtremesAndReversedScale(string dir, byte min, byte max, byte input, int length, int edge)
         {
             CBarGraph bar = Bar(dir, min, max);
@@ -154,6 +169,8 @@ namespace JalnoNia.Tests
             Assert.Equal(new[] { 200, 100 }, Out(4, 1, 2));
             Ui.Run(() => Drag(js, "Marker_MouseUp", 0, 0));
             Assert.Equal(new[] { 150, 50 }, Out(4, 1, 2));
+            Ui.Run(() => js.setNewXYValues(25, 50));
+            Assert.Equal(new[] { 125, 50 }, Out(4, 1, 2));
         }
 
         [Fact]
