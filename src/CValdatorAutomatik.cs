@@ -135,7 +135,7 @@ namespace JalnoNia
         /// </summary>
         private void LongClickAutoUtTimer_Tick(object sender, EventArgs e)
         {
-            LongClickTimer.Stop();
+            LongClickAutoUtTimer.Stop();
 
             if (SequenceStatus == SequenceStatus_t.STOPPED)
             {
@@ -159,8 +159,9 @@ namespace JalnoNia
                 // kontrollera att sekvensen inte redan körs in
                 if (SequenceStatus != SequenceStatus_t.RUNNING_IN && SequenceStatus != SequenceStatus_t.RUNNING_IN_SHORT)
                 {
-                    // Starts the full in-sequence without calling STOP first, unlike the short
+                    // STOP first clears the outputs and timers of an out-run, as on the short
                     // path in WB_InChanged.
+                    STOP();
                     RUN(SequenceStatus_t.RUNNING_IN);  // start in i lastning                     
                 }
             }
@@ -762,12 +763,18 @@ namespace JalnoNia
             if (SequenceStep == 3)
             {
                 // Fast run stops but the lift stays on. No timer is started, so the sequence waits
-                // for the debounced top position, which sets step 4 and so reaches STOP.
+                // for the debounced top position, which sets step 4 and so reaches STOP; a top
+                // already reached sets step 4 at once.
                 setLastning(false);
 
                 setSnabbkör(false);
                 setRampUpp(true);
                 set3Punktslyft(true);
+
+                if (getToppläge())
+                {
+                    SequenceStep = 4;
+                }
             }
 
             // Step 4 - sekvens avslutas. Nu kommer röd lampa med
@@ -928,6 +935,12 @@ namespace JalnoNia
 
                 setSnabbkör(false);
                 setRampUpp(true);
+
+                // A top already reached goes on at once; else TopplägesTimer_Tick sets step 4.
+                if (getToppläge())
+                {
+                    SequenceStep = 4;
+                }
             }
 
             // Step 4 - fördelare ska vara igång vid inkörning på grund av skräpuppsamling i överdrev
@@ -1125,13 +1138,19 @@ namespace JalnoNia
             if (SequenceStep == 3)
             {
                 // Fast run ends and the lift stays on; no timer is started, so TopplägesTimer_Tick
-                // moves the sequence to step 4 once the top position holds.
+                // moves the sequence to step 4 once the top position holds, or at once when the
+                // top is already reached.
                 setLastning(false);
 
                 setSnabbkör(false);
                 setRampUpp(true);
                 setSlavcylinder(false);
                 set3Punktslyft(true);
+
+                if (getToppläge())
+                {
+                    SequenceStep = 4;
+                }
             }
 
             // Step 4 - påbörja stabilisera fjäderpaketet i Eftermontage                
@@ -1299,8 +1318,14 @@ namespace JalnoNia
             {
                 setLastning(false);
                 // The lift runs with no timer; TopplägesTimer_Tick sets step 2 once the top
-                // position holds, and step 2 calls STOP.
+                // position holds, or it is set at once when the top is already reached, and step 2
+                // calls STOP.
                 setRampUpp(true);
+
+                if (getToppläge())
+                {
+                    SequenceStep = 2;
+                }
             }
 
             // Step 2 - stoppa automatik, det andra som sker i Eftermontaget                

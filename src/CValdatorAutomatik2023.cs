@@ -119,7 +119,7 @@ namespace JalnoNia
         private void LongClickAutoUtTimer_Tick(object sender, EventArgs e)
         {
             // Avsluta timer
-            LongClickTimer.Stop();
+            LongClickAutoUtTimer.Stop();
 
             // Starta UT-sekvens
             if (SequenceStatus == SequenceStatus_t.STOPPED)
@@ -148,6 +148,8 @@ namespace JalnoNia
                 if (SequenceStatus != SequenceStatus_t.RUNNING_IN &&
                     SequenceStatus != SequenceStatus_t.RUNNING_IN_SHORT)
                 {
+                    // STOP first clears the outputs and timers of an out-sequence.
+                    STOP();
                     // Starta auto in-sekvens i kort läge
                     RUN(SequenceStatus_t.RUNNING_IN);
                 }
@@ -400,7 +402,7 @@ namespace JalnoNia
 
         /// <summary>
         /// Cancels the sequence: all timers except FördelareTimeout stop, step and status reset,
-        /// and every block-5 output plus ramp-in and spreading-close are written 0. Called at the
+        /// and every block-5 output plus ramp-in, spreading-open and spreading-close are written 0. Called at the
         /// end of each completed fold-in and of the RAMP_XL fold-out, and by the off-button.
         /// </summary>
         public void STOP()
@@ -425,6 +427,7 @@ namespace JalnoNia
             setRampUt(false);
             setRampNer(false);
             setRampIn(false);
+            setSpridningÖppna(false);
             // Clearing (5, 1) and (5, 2) resets the sequence code and step shown on the display.
             WB.SetDataToSend(5, 1, 0);
 
@@ -782,14 +785,17 @@ namespace JalnoNia
             // Koppla ur, ramp upp och lyfta
             if (SequenceStep == 2)
             {
-                // Step 2 starts no timer; it ends only through TopplägesTimer_Tick, so ramp and
-                // lift keep rising until the top input has read 1 for the filter time.
+                // Step 2 starts no timer; it ends through TopplägesTimer_Tick, so ramp and lift
+                // keep rising until the top input has read 1 for the filter time, or at once when
+                // the top is already reached.
                 setToggleFördelareOFF(true);
                 setSpridningStäng(false);
 
                 setRampUpp(true);
                 set3Punktslyft(true);
 
+                if (getToppläge() == true)
+                    SequenceStep = 3;
             }
 
             // Fortsatt sändning
@@ -1110,8 +1116,8 @@ namespace JalnoNia
             // Ställ se smörjin og kompenskydd
             if (SequenceStep == 2)
             {
-                // No timer at step 2, so only the top-position tick moves on, and it sets step 4
-                // directly.
+                // No timer at step 2, so the top-position tick moves on, and it sets step 4
+                // directly; a top already reached sets step 4 here.
                 setSpridningStäng(false);
                 setSlavcylinder(false);
 
@@ -1123,6 +1129,9 @@ namespace JalnoNia
 
                 // 3-punkt upp
                 set3Punktslyft(true);
+
+                if (getToppläge() == true)
+                    SequenceStep = 4;
             }
 
             if (SequenceStep == 3)
@@ -1327,6 +1336,10 @@ namespace JalnoNia
                 setSpridningStäng(false);
 
                 setRampUpp(true);
+
+                // A top already reached goes on at once; else TopplägesTimer_Tick sets step 2.
+                if (getToppläge() == true)
+                    SequenceStep = 2;
             }
 
             // Fortsatt sändning

@@ -154,6 +154,12 @@ namespace JalnoNia.Tests
                 Assert.True(Ui.WaitFor(() => Ui.WB.getUtData(oid, oport) == 1, 2000));
                 if (top)
                     Input(19, 5, 1);
+                if (endStep == -2)
+                {
+                    // The off button mid-run.
+                    Button(OFF);
+                    Button(0);
+                }
                 if (endStep < 0)
                 {
                     Assert.True(Ui.WaitFor(() => Ui.WB.getUtData(5, 1) == 0, 9000));
@@ -205,6 +211,7 @@ namespace JalnoNia.Tests
         [InlineData(60, IN, true, 4, 5, 4, true, -1)]
         [InlineData(60, IN, false, 5, 5, 4, false, -1)]
         [InlineData(120, OUT, false, 6, 6, 1, false, 2)]
+        [InlineData(120, OUT, false, 6, 6, 1, false, -2)] // the off button clears spreading-open
         [InlineData(120, IN, true, 7, 5, 4, true, -1)]
         [InlineData(120, IN, false, 8, 5, 4, false, -1)]
         [InlineData(160, OUT, true, 9, 6, 1, false, -1)]
@@ -216,6 +223,54 @@ namespace JalnoNia.Tests
         public void Valdator2023AutoSequences(byte redskap, byte button, bool hold, byte status, byte oid, byte oport, bool top, int endStep)
         {
             Sequence("Valdator2023AutoSettings", redskap, button, hold, status, oid, oport, top, endStep);
+        }
+
+        // The top position already reached before an in-run: the run does not wait for a new edge.
+        [Theory]
+        [InlineData("ValdatorAutoSettings", 160, false, 10)]
+        [InlineData("ValdatorAutoSettings", 180, true, 12)]
+        [InlineData("Valdator2023AutoSettings", 60, true, 4)]
+        [InlineData("Valdator2023AutoSettings", 120, true, 7)]
+        [InlineData("Valdator2023AutoSettings", 160, false, 10)]
+        public void InRunsEndWithTheTopAlreadyReached(string element, byte redskap, bool hold, byte status)
+        {
+            Ui.Load("<Window><WinID>1</WinID><WinName>V</WinName><" + element + "><VALDATORNr>1</VALDATORNr></" + element + "></Window>");
+            try
+            {
+                Ui.Run(() => { Ui.WB.setInData(2, 1, 5); Ui.WB.setInData(4, 5, 5); Ui.WB.setInData(4, 6, 5); });
+                Input(19, 5, 1);
+                Ui.Sleep(2500);
+                Input(21, 3, redskap);
+                Button(IN);
+                Assert.True(Ui.WaitFor(() => Ui.WB.getUtData(5, 1) == status, hold ? 4000 : 1000));
+                Button(0);
+                Assert.True(Ui.WaitFor(() => Ui.WB.getUtData(5, 1) == 0 && Ui.WB.getUtData(5, 4) == 0, 6000));
+            }
+            finally { Drop(1, 2, 3, 4, 5, 6, 19, 21); }
+        }
+
+        // A long in-press during a BOMECH out-run starts the in-run clean: the out-run's ramp-down
+        // (10 s) stops.
+        [Theory]
+        [InlineData("ValdatorAutoSettings")]
+        [InlineData("Valdator2023AutoSettings")]
+        public void LongInPressDuringAnOutRunClearsTheOutRun(string element)
+        {
+            Ui.Load("<Window><WinID>1</WinID><WinName>V</WinName><" + element + "><VALDATORNr>1</VALDATORNr></" + element + "></Window>");
+            try
+            {
+                Ui.Run(() => { Ui.WB.setInData(4, 8, 100); Ui.WB.setInData(3, 4, 5); });
+                Input(21, 3, 180);
+                Button(OUT);
+                Button(0);
+                Assert.True(Ui.WaitFor(() => Ui.WB.getUtData(5, 8) == 1, 1000));
+                Button(IN);
+                Assert.True(Ui.WaitFor(() => Ui.WB.getUtData(5, 1) == 12, 4000));
+                Assert.Equal(0, Out(5, 8));
+                Button(OFF);
+                Button(0);
+            }
+            finally { Drop(1, 2, 3, 4, 5, 6, 19, 21); }
         }
     }
 }
