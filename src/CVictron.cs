@@ -345,12 +345,15 @@ namespace JalnoNia
                         parseIncomingData();
                     }
                 }
-                // If anything above throws, the empty catch skips this line, timer1 stays disabled
-                // and polling stops until Start runs again.
+                // If anything above throws, the catch re-arms timer1 instead, so polling goes on.
                 if (running)
                     timer1.Enabled = true;
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                if (running)
+                    timer1.Enabled = true;
+            }
         }
 
         /// <summary>
@@ -408,8 +411,8 @@ namespace JalnoNia
         }
 
         /// <summary>
-        /// Same layout and checksum as RequestState, but byte 7 is 0x16 and the write is not
-        /// wrapped in its own try, so a write failure reaches Stop's catch.
+        /// Same layout and checksum as RequestState, but byte 7 is 0x16. A write failure is
+        /// swallowed, so Stop still closes the port.
         /// </summary>
         private void StopMessage(E_VictronState state, byte maxAmp, byte shoreAmp)
         {
@@ -444,7 +447,11 @@ namespace JalnoNia
                 sum += sendMessage[i];
             sendMessage[8] = Convert.ToByte(((256 - (sum % 256)) % 256));       //control
 
-            serialPort1.Write(sendMessage, 0, 0 + 9);
+            try
+            {
+                serialPort1.Write(sendMessage, 0, 0 + 9);
+            }
+            catch (Exception) { }
         }
 
         /// <summary>

@@ -218,6 +218,8 @@ namespace JalnoNia
             catch (Exception exception)
             {
                 this.WB.NotifyAboutError("COM.UpdateGuiTimer_Tick", exception.Message);
+                // The timer goes on, so one failing handler does not stop the GUI updates.
+                this.UpdateGuiTimer.Enabled = true;
             }
         }
 
@@ -764,26 +766,26 @@ namespace JalnoNia
                     XmlNodeList messages = _doc.GetElementsByTagName("root");
                     if (messages[0] != null)
                     {
-                        // When root holds more than 200 entries, four children near the front are
-                        // removed one after another. Each index is read after the previous
-                        // removal, and this keeps the file near that size.
+                        // When root holds more than 200 entries, the four oldest are removed one
+                        // after another: the list is live, so each removal takes the first child,
+                        // and this keeps the file near that size.
                         if (messages[0].ChildNodes.Count > 200)
                         {
                             if (messages[0].ChildNodes[0] != null)
                             {
                                 _doc_el.RemoveChild(messages[0].ChildNodes[0]);
                             }
-                            if (messages[0].ChildNodes[1] != null)
+                            if (messages[0].ChildNodes[0] != null)
                             {
-                                _doc_el.RemoveChild(messages[0].ChildNodes[1]);
+                                _doc_el.RemoveChild(messages[0].ChildNodes[0]);
                             }
-                            if (messages[0].ChildNodes[2] != null)
+                            if (messages[0].ChildNodes[0] != null)
                             {
-                                _doc_el.RemoveChild(messages[0].ChildNodes[2]);
+                                _doc_el.RemoveChild(messages[0].ChildNodes[0]);
                             }
-                            if (messages[0].ChildNodes[3] != null)
+                            if (messages[0].ChildNodes[0] != null)
                             {
-                                _doc_el.RemoveChild(messages[0].ChildNodes[3]);
+                                _doc_el.RemoveChild(messages[0].ChildNodes[0]);
                             }
 
                         }

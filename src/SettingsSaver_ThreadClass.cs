@@ -73,7 +73,7 @@ namespace JalnoNia
             }
             catch (Exception e)
             {
-                if (e.Message != "ThreadAbortException")
+                if (!(e is System.Threading.ThreadAbortException))
                 {
                     NotifyAboutErrorSettingsSaver("SettingsSaver.Run", e.Message);
                 }

@@ -320,15 +320,15 @@ namespace JalnoNia
                 //Hämta Alla child noder...
                 XmlNodeList nodes = doc.GetElementsByTagName("root");
                 // nodes[0] is the root element itself. ChildNodes is a live list, so each removal
-                // shifts the rest and the four calls drop the original first, third, fifth and
-                // seventh entries. With one entry added per call, a file at 201 entries falls to
-                // 198 and then grows again.
+                // shifts the rest, and taking the first child four times drops the four oldest
+                // entries. With one entry added per call, a file at 201 entries falls to 198 and
+                // then grows again.
                 if (nodes[0] != null && nodes[0].ChildNodes.Count > 200)
                 {
                     if (nodes[0].ChildNodes[0] != null) root.RemoveChild(nodes[0].ChildNodes[0]);
-                    if (nodes[0].ChildNodes[1] != null) root.RemoveChild(nodes[0].ChildNodes[1]);
-                    if (nodes[0].ChildNodes[2] != null) root.RemoveChild(nodes[0].ChildNodes[2]);
-                    if (nodes[0].ChildNodes[3] != null) root.RemoveChild(nodes[0].ChildNodes[3]);
+                    if (nodes[0].ChildNodes[0] != null) root.RemoveChild(nodes[0].ChildNodes[0]);
+                    if (nodes[0].ChildNodes[0] != null) root.RemoveChild(nodes[0].ChildNodes[0]);
+                    if (nodes[0].ChildNodes[0] != null) root.RemoveChild(nodes[0].ChildNodes[0]);
                 }
                 //Skapa noderna, lägg till inner text och lägg till barn. Spara sen dokumentet.
                 try

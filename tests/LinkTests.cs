@@ -95,6 +95,11 @@ namespace JalnoNia.Tests
         public void OutputsReachTheControllerAndInputsComeBack(string port)
         {
             Connect(port);
+            // A handler that throws does not stop the deliveries to the others.
+            EventInDataChanged bad = ids => { throw new InvalidOperationException("fails"); };
+            Ui.Run(() => Ui.WB.COM.InDataChanged += bad);
+            Ui.Sleep(500);
+            Ui.Run(() => Ui.WB.COM.InDataChanged -= bad);
             bool raised = false;
             EventInDataChanged h = ids => { if (ids[5] && !ids[24] && Ui.WB.getInData(6, 2) == 77) raised = true; };
             Ui.Run(() =>

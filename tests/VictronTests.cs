@@ -225,6 +225,13 @@ namespace JalnoNia.Tests
             {
                 CVictron v = p.Start();
                 Assert.True(Ui.WaitFor(() => p.Got().Contains("02-FF-4C-B3")));
+                // Ticks whose writes fail, the port closed under them, do not end the polling.
+                System.IO.Ports.SerialPort port = (System.IO.Ports.SerialPort)typeof(CVictron).GetField("serialPort1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(v);
+                Ui.Run(() => port.Close());
+                Thread.Sleep(300);
+                Ui.Run(() => port.Open());
+                p.Clear();
+                Assert.True(Ui.WaitFor(() => p.Got().Contains("02-FF-4C-B3"), 1000));
                 Ui.Run(() => v.Stop());
                 p.Victron = null;
                 Assert.EndsWith("07-FF-53-04-00-00-01-16-8C", p.Got());
