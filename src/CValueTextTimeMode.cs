@@ -125,7 +125,7 @@ namespace JalnoNia
         /// <summary>Works out NightMode from the clock and sends it to NedtrycktID/NedtrycktPort.</summary>
         private void UpdateMode()
         {
-            int TimeMin = DateTime.Now.Hour * 60 + DateTime.Now.Minute;
+            int TimeMin = (int)DateTime.Now.TimeOfDay.TotalMinutes;
             NightMode = TimeMin >= BitValue1 || TimeMin < BitValue2;
             WB.SetDataToSend(NedtrycktID, NedtrycktPort, (byte)(NightMode ? 1 : 0));
         }

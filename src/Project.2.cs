@@ -58,12 +58,12 @@ namespace JalnoNia
                                     // catch reports it, and TMP_WinID keeps its previous value, so
                                     // the following children still target the earlier window.
                                     TMP_WinID = Convert.ToInt32(node.InnerXml);
-                                    // Valid numbers are 1 to 101 and map to indexes 0 to 100:
-                                    // WinID 1 uses W[0], WinID 101 uses W[100]. An out-of-range
-                                    // number such as 102 is still kept in TMP_WinID. Every later
-                                    // guard is then false, so the rest of that Window's children
-                                    // are skipped without any report.
-                                    if (TMP_WinID >= 1 && TMP_WinID <= 101)
+                                    // Valid numbers are 1 to 100 and map to indexes 0 to 99:
+                                    // WinID 1 uses W[0], WinID 100 uses W[99]. An out-of-range
+                                    // number such as 101 sets TMP_WinID to 0. Every later guard is
+                                    // then false, so the rest of that Window's children are
+                                    // skipped without any report.
+                                    if (TMP_WinID >= 1 && TMP_WinID <= 100)
                                     {
                                         // Each WinID creates a fresh Windows object. All property
                                         // cases after it in this Window write to this object.
@@ -74,6 +74,10 @@ namespace JalnoNia
                                         // form.
                                         WB.GrundForm.Controls.Add(W[TMP_WinID - 1]);
                                     }
+                                    else
+                                    {
+                                        TMP_WinID = 0;
+                                    }
                                 }
                                 catch (Exception E)
                                 {
@@ -82,24 +86,30 @@ namespace JalnoNia
                                 break;
                             #endregion
                             #region BackgroundColor
-                            // This case has no try of its own. A colour channel that is missing,
-                            // empty or outside 0 to 255 throws past the switch into the outer
-                            // catch and stops the rest of the load.
+                            // A colour channel that is missing, empty or outside 0 to 255 is
+                            // reported, and the load goes on.
                             case "BackColor":
-                                // Channels are read by position, the first three children as red,
-                                // green and blue; their element names are not checked. With fewer
-                                // than three children, the XmlNodeList indexer gives null for the
-                                // missing position, and reading InnerXml on it throws.
-                                byte R = Convert.ToByte(node.ChildNodes[0].InnerXml);
-                                byte G = Convert.ToByte(node.ChildNodes[1].InnerXml);
-                                byte B = Convert.ToByte(node.ChildNodes[2].InnerXml);
-                                // The bytes are parsed before this window check, so a bad value
-                                // fails even when no window is selected. Color.FromArgb with three
-                                // arguments gives a fully opaque colour; for example 255, 0, 0 is
-                                // solid red.
-                                if (TMP_WinID >= 1 && TMP_WinID <= 101 && W[TMP_WinID - 1] != null)
+                                try
                                 {
-                                    W[TMP_WinID - 1].BackColor = Color.FromArgb(R, G, B);
+                                    // Channels are read by position, the first three children as red,
+                                    // green and blue; their element names are not checked. With fewer
+                                    // than three children, the XmlNodeList indexer gives null for the
+                                    // missing position, and reading InnerXml on it throws.
+                                    byte R = Convert.ToByte(node.ChildNodes[0].InnerXml);
+                                    byte G = Convert.ToByte(node.ChildNodes[1].InnerXml);
+                                    byte B = Convert.ToByte(node.ChildNodes[2].InnerXml);
+                                    // The bytes are parsed before this window check, so a bad value
+                                    // fails even when no window is selected. Color.FromArgb with three
+                                    // arguments gives a fully opaque colour; for example 255, 0, 0 is
+                                    // solid red.
+                                    if (TMP_WinID >= 1 && TMP_WinID <= 101 && W[TMP_WinID - 1] != null)
+                                    {
+                                        W[TMP_WinID - 1].BackColor = Color.FromArgb(R, G, B);
+                                    }
+                                }
+                                catch (Exception E)
+                                {
+                                    WB.NotifyAboutError("Project.LoadWindow->BackColor", E.Message);
                                 }
                                 break;
                             #endregion

@@ -661,7 +661,7 @@ namespace JalnoNia
                                         VT.NedtrycktPort = Convert.ToByte(N.InnerXml);
                                         // This is minutes since local midnight, from 0 to 1439.
                                         // For example, 22:30 gives 22 × 60 + 30 = 1350.
-                                        TimeMin = DateTime.Now.Hour * 60 + DateTime.Now.Minute;
+                                        TimeMin = (int)DateTime.Now.TimeOfDay.TotalMinutes;
                                         // The night window wraps past midnight: it is night if the
                                         // time is at or after BitValue1 or before BitValue2, as
                                         // they stand when this element is reached. With BitValue1

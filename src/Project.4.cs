@@ -469,7 +469,7 @@ namespace JalnoNia
             {
                 // A message box is shown before the error is reported, so loading waits here until
                 // the user closes it.
-                MessageBox.Show("Project.LoadValueTextTime", e.Message);
+                MessageBox.Show(e.Message, "Project.LoadValueTextTime");
                 WB.NotifyAboutError("Project.LoadValueTextTime", e.Message);
             }
         }

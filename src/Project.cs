@@ -150,9 +150,8 @@ namespace JalnoNia
 			{
 				if(this.getWindow(pos) != null)
 				{
-					// Together with getWindow's own 1 to 100 check, the switching steps below run
-					// only for positions 1 through 99.
-					if(pos >= 0 && pos <= 99)
+					// Positions 1 through 100, as getWindow serves them.
+					if(pos >= 1 && pos <= 100)
 					{
 						// verkar kunna krascha men kan inte hitta orsaken: Controlen kan ha ändrats av allt från annat window till ingen alls. Hmmm
 						// satte try catch och har inte sett problemet på en vecka. KANSKE laggat p.g.a trycka för mycket på knappar
@@ -318,7 +317,7 @@ namespace JalnoNia
 									// the slot, and the earlier one stays among GrundForm's
 									// controls.
 									id = Convert.ToInt32(node.InnerXml);
-									if((id >= 1) && (id <= 101))
+									if((id >= 1) && (id <= 100))
 									{
 										W[id - 1] = new Windows();
 									
@@ -326,6 +325,12 @@ namespace JalnoNia
 										// of the host form, and ShowWindow later raises it there.
 										WB.GrundForm.Controls.Add(W[id - 1]); 
 										
+									}
+									else
+									{
+										// A number outside the 100 slots selects no screen, so
+										// the Window's other children are skipped.
+										id = 0;
 									}
 								}
 								catch(Exception e)	
@@ -349,15 +354,21 @@ namespace JalnoNia
 								break;			
 							case "BackColor":
 								// Expects three child elements in R, G, B order, each from 0 to
-								// 255. This case has no try of its own, so a missing child or a
-								// bad number jumps to the outer catch and stops the loading of all
-								// remaining screens.
-								byte R = Convert.ToByte(node.ChildNodes[0].InnerXml);
-								byte G = Convert.ToByte(node.ChildNodes[1].InnerXml);
-								byte B = Convert.ToByte(node.ChildNodes[2].InnerXml);
+								// 255. A missing child or a bad number is reported, and the
+								// loading goes on.
+								try
+								{
+									byte R = Convert.ToByte(node.ChildNodes[0].InnerXml);
+									byte G = Convert.ToByte(node.ChildNodes[1].InnerXml);
+									byte B = Convert.ToByte(node.ChildNodes[2].InnerXml);
 
-								if(((id >= 1) && (id <= 101)) && (W[id - 1] != null))
-									W[id - 1].BackColor = Color.FromArgb(R, G, B);
+									if(((id >= 1) && (id <= 101)) && (W[id - 1] != null))
+										W[id - 1].BackColor = Color.FromArgb(R, G, B);
+								}
+								catch(Exception e)
+								{
+									WB.NotifyAboutError("Project.LoadWindows->BackColor", e.Message);
+								}
 								break;
 							case "usePassword":
 								try

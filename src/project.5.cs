@@ -294,7 +294,10 @@ namespace JalnoNia
                                 break;
 
                             case "Duplex":
-                                WB.COM.Duplex = DuplexMode.DUPLEX_FULL;
+                                if (userNode.InnerXml == "HALF")
+                                    WB.COM.Duplex = DuplexMode.DUPLEX_HALF;
+                                else
+                                    WB.COM.Duplex = DuplexMode.DUPLEX_FULL;
                                 Duplex = true;
                                 break;
 
