@@ -1089,7 +1089,6 @@ namespace JalnoNia
                                             MessageBox.Show("Wrong password", "Wrong password", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                                         }
                                     }
-                                    CPF.Dispose();
                                 }
                                 else
                                 {
