@@ -345,12 +345,11 @@ namespace JalnoNia
                         parseIncomingData();
                     }
                 }
-                // If anything above throws, the catch re-arms timer1 instead, so polling goes on.
-                if (running)
-                    timer1.Enabled = true;
             }
-            catch (Exception)
+            catch (Exception) { }
+            finally
             {
+                // Re-armed whether or not anything above threw, so polling goes on.
                 if (running)
                     timer1.Enabled = true;
             }

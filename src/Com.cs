@@ -213,11 +213,13 @@ namespace JalnoNia
                     num2++;
                 }
                 while (num2 <= 0x18);
-                this.UpdateGuiTimer.Enabled = true;
             }
             catch (Exception exception)
             {
                 this.WB.NotifyAboutError("COM.UpdateGuiTimer_Tick", exception.Message);
+            }
+            finally
+            {
                 // The timer goes on, so one failing handler does not stop the GUI updates.
                 this.UpdateGuiTimer.Enabled = true;
             }
