@@ -329,16 +329,21 @@ namespace JalnoNia
         }
 
         /// <summary>
-        /// Stores mess at its position, adds it to messageText only if it is non-empty, then
-        /// rebuilds Items. Example: setting positions 0, 1 and 2 to "A", "" and "B" leaves
-        /// cProduct_In as "A", "", "B" and Items as A and B.
+        /// Position 0 starts a new fill and clears both name tables. Stores mess at its position,
+        /// adds it to messageText only if it is non-empty, then rebuilds Items. Example: setting
+        /// positions 0, 1 and 2 to "A", "" and "B" leaves cProduct_In as "A", "", "B" and Items as
+        /// A and B.
         /// </summary>
         public void setMessage(int pos, string mess)
         {
             try
             {
                 if (pos == 0)
+                {   // a new fill: the names of the last fill go
                     messageText_index = 0;
+                    Array.Clear(messageText, 0, 256);
+                    Array.Clear(cProduct_In, 0, 256);
+                }
 
                 if ((pos >= 0) && (pos <= 255))
                     cProduct_In[pos] = mess;
@@ -383,7 +388,7 @@ namespace JalnoNia
         }
 
         /// <summary>
-        /// Mirrors setMessage for codes: position 0 resets the compacted index, the value is stored
+        /// Mirrors setMessage for codes: position 0 clears both code tables, the value is stored
         /// by position, and non-empty codes are appended to code. Items are not touched.
         /// </summary>
         public void setCode(int pos, string mess)
@@ -391,7 +396,11 @@ namespace JalnoNia
             try
             {
                 if (pos == 0)
+                {   // a new fill: the codes of the last fill go
                     code_index = 0;
+                    Array.Clear(code, 0, 256);
+                    Array.Clear(cCode_In, 0, 256);
+                }
 
                 if ((pos >= 0) && (pos <= 255))
                     cCode_In[pos] = mess;

@@ -204,11 +204,14 @@ namespace JalnoNia.Tests
             int unmarked = Out(5, 1)[0];
             Ui.Run(() => Ui.WB.P.getWindow(1).getComboBox(1).Mark(EventArgs.Empty));
             int marked = Out(5, 1)[0];
+            string refilled = Ui.Get(() => { CComboBox b = Ui.WB.P.getWindow(1).getComboBox(1); b.setMessage(0, "Råg"); b.setCode(0, "R3"); Ui.WB.Product_Chosen_A = "K2";
+                b.Mark(EventArgs.Empty); return string.Join("|", b.Items.Cast<string>()) + "|" + b.Text + "|" + b.getCode(1); });
             Ui.Run(() => { Ui.WB.Product_Chosen_A = ""; Ui.WB.P.getWindow(2).getComboBox(4).Mark(EventArgs.Empty); for (byte p = 1; p <= 5; p++) Ui.WB.SetDataToSend(5, p, 0); });
             Assert.Equal("K2", chosen);
             Assert.Equal(new[] { "Korn", "", "", "" }, texts);
             Assert.Equal(new[] { 2, 2, 0, 0 }, sent);
             Assert.Equal(new[] { 0, 2 }, new[] { unmarked, marked });
+            Assert.Equal("Råg||", refilled);
             Assert.Equal(before, Ui.Errors());
         }
 
