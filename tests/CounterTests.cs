@@ -1,4 +1,4 @@
-// Issue 6: the counters (ValueCountReset), run-time meters (ValueTextTime, ValueTextTimePortReset),
+// The counters (ValueCountReset), run-time meters (ValueTextTime, ValueTextTimePortReset),
 // the circular counter's loader and the values kept across a restart, through Project.LoadXML and
 // the WhiteBoard's inputs. Inputs are on module 20, reset to 0 by each test.
 using System;

@@ -1,4 +1,4 @@
-// Issue 9: the handheld's own devices, reached through the program's controls: sound and clock
+// The handheld's own devices, reached through the program's controls: sound and clock
 // through the coredll stand-in, display rotation, the backlight button and the video panel.
 using System;
 using System.Drawing;

@@ -1,4 +1,4 @@
-// Issue 7, jobs 1-6: gauge, bar graph, interval log, joystick, product drop-downs, chambers, each
+// Gauge, bar graph, interval log, joystick, product drop-downs, chambers, each
 // loaded from a small project file and driven through WhiteBoard's inputs and the controls' own
 // handlers.
 using System;

@@ -1,4 +1,4 @@
-// Issue 4: the link to the machine controller, through Com.Start/Stop as the program joins them,
+// The link to the machine controller, through Com.Start/Stop as the program joins them,
 // against the stand-in controller (stubs/bin/controller) behind a socat pty pair and on the CAN
 // driver stand-in.
 using System;

@@ -1,4 +1,4 @@
-// Issue 7, jobs 7-9: the thermostat (Regulator), BerlexSettings and the implement sequences
+// The thermostat (Regulator), BerlexSettings and the implement sequences
 // (ValdatorAutoSettings, Valdator2023AutoSettings), loaded from a project and driven through the
 // WhiteBoard's inputs, the button code on output (1, 1) and the bus events.
 using System;

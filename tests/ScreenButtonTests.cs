@@ -1,4 +1,4 @@
-// Issue 3: screens and buttons from a project file: navigation, outputs, inputs, captions, the
+// Screens and buttons from a project file: navigation, outputs, inputs, captions, the
 // button forms, alarm screens, automatic hide and the key lock.
 using System;
 using System.Drawing;

@@ -1,4 +1,4 @@
-// Issue 5: the value fields ValueText, ValueLabel, MessageBox, ValueTextImage, RemoteValueText,
+// The value fields ValueText, ValueLabel, MessageBox, ValueTextImage, RemoteValueText,
 // ValueTextTimeMode and ValueTextSettings, loaded from small project files and driven through
 // the WhiteBoard's inputs and the controls' own press handlers.
 using System;

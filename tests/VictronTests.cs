@@ -1,4 +1,4 @@
-// Issue 8: the inverter/charger's port, buttons, LEDs and current fields, and CVictron's frame
+// The inverter/charger's port, buttons, LEDs and current fields, and CVictron's frame
 // parsers, each against a test-side peer on the other end of a socat pty pair.
 using System;
 using System.Collections.Generic;
