@@ -712,8 +712,6 @@ namespace JalnoNia
         /// </summary>
         private void SequenceStepper_SvartjordUt()
         {
-            int SVARTJORD_WaitTime = Math.Max((WB.getInData(2, 8) * 100), 100);
-
             // Stoppläge
             if (SequenceStep == 0)
             {
