@@ -1360,9 +1360,9 @@ namespace JalnoNia
             try
             {
                 // Button code from the driver, compared with the three BUTTON_ constants below.
-                byte AUTO_UT_FRÅN_DRIVARE = WB.getUtData(1, 1);
+                byte typ_av_knapptrykk = WB.getUtData(1, 1);
                 Redskap = getRedskapsval();
-                if (AUTO_UT_FRÅN_DRIVARE == BUTTON_AUTO_IN)
+                if (typ_av_knapptrykk == BUTTON_AUTO_IN)
                 {
                     switch (Redskap)
                     {
@@ -1429,7 +1429,7 @@ namespace JalnoNia
                     startButtonPressed = false;
                 }
 
-                if (AUTO_UT_FRÅN_DRIVARE == BUTTON_AUTO_OUT)
+                if (typ_av_knapptrykk == BUTTON_AUTO_OUT)
                 {
                     switch (Redskap)
                     {
@@ -1464,7 +1464,7 @@ namespace JalnoNia
 
                 // The off-button cancels any sequence; the three codes differ, so at most one of
                 // the button branches acts per call.
-                if (AUTO_UT_FRÅN_DRIVARE == BUTTON_AUTO_OFF)
+                if (typ_av_knapptrykk == BUTTON_AUTO_OFF)
                 {
                     STOP();
                 }
