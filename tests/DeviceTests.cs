@@ -16,11 +16,11 @@ namespace JalnoNia.Tests
     {
         private static string Log { get { return Path.Combine(Ui.Dir, "coredll.log"); } }
 
-        /// <summary>Runs a on the UI thread and returns the lines the coredll stand-in logged meanwhile.</summary>
-        private static string[] Logged(Action a)
+        /// <summary>Runs action on the UI thread and returns the lines the coredll stand-in logged meanwhile.</summary>
+        private static string[] Logged(Action action)
         {
             int before = File.Exists(Log) ? File.ReadAllLines(Log).Length : 0;
-            Ui.Run(a);
+            Ui.Run(action);
             return File.ReadAllLines(Log).Skip(before).ToArray();
         }
 

@@ -51,12 +51,12 @@ namespace JalnoNia.Tests
             get { return Get(() => WhiteBoard.GetInstance()); }
         }
 
-        public static void Run(Action a)
+        public static void Run(Action action)
         {
             Exception error = null;
             host.Invoke((MethodInvoker)delegate
             {
-                try { a(); }
+                try { action(); }
                 catch (Exception e) { error = e; }
             });
             if (error != null)
