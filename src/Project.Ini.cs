@@ -29,8 +29,8 @@ namespace JalnoNia
                 // LoadIni and CreateNewIniFile build the path the same way, from the folder of the
                 // first module of the running assembly, so all three methods always use the same
                 // file.
-                string a = (Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
-                string dir = Path.GetDirectoryName(a);
+                string exePath = Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName;
+                string dir = Path.GetDirectoryName(exePath);
                 string SourceFile = dir + "\\Ini.xml";
 
                 if (WB.FileExists(SourceFile) == false)
@@ -239,8 +239,8 @@ namespace JalnoNia
                 bool Priority = false;
                 bool StopSend = false;
 
-                string p = (Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
-                string dir = Path.GetDirectoryName(p);
+                string exePath = Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName;
+                string dir = Path.GetDirectoryName(exePath);
                 string SourceFile = dir + "\\Ini.xml";
 
                 // A missing file is first created from the in-memory values, so the Load below
@@ -396,8 +396,8 @@ namespace JalnoNia
         /// </summary>
         public void CreateNewIniFile()
         {
-            string p = (Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
-            string dir = Path.GetDirectoryName(p);
+            string exePath = Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName;
+            string dir = Path.GetDirectoryName(exePath);
             string SourceFile = dir + "\\Ini.xml";
 
             if (WB.FileExists(SourceFile) == true)
