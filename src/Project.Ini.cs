@@ -499,11 +499,11 @@ namespace JalnoNia
             try
             {
                 cLocked = true;
-                for (int cC = 0; cC < 100; cC++)
+                for (int i = 0; i < 100; i++)
                 {
-                    if( W[cC] != null)
+                    if( W[i] != null)
                     {
-                        W[cC].Lock();
+                        W[i].Lock();
                     }
                 }
             }
@@ -522,11 +522,11 @@ namespace JalnoNia
             try
             {
                 cLocked = false;
-                for (int cC = 0; cC < 100; cC++)
+                for (int i = 0; i < 100; i++)
                 {
-                    if( W[cC] != null)
+                    if( W[i] != null)
                     {
-                       W[cC].UnLock();
+                       W[i].UnLock();
                     }
                 }
             }

@@ -223,7 +223,7 @@ namespace JalnoNia
 			{
 				// A missing file raises FileNotFoundException, which the catch below turns into an
 				// error notification; the caller never sees an exception.
-				if(!WB.FileExists((FileName)))
+				if(!WB.FileExists(FileName))
 				{
 					throw new System.IO.FileNotFoundException(FileName + " kan inte hittas.");
 				}
