@@ -30,10 +30,10 @@ namespace JalnoNia
         /// </summary>
         private void LoadRegulator(XmlNode node, int WinID)
         {
-            // key stays 0 and s stays null when the element has no RNr child, which makes the
+            // key stays 0 and regulator stays null when the element has no RNr child, which makes the
             // second pass below do nothing.
             int key = 0;
-            CRegulator s = null;
+            CRegulator regulator = null;
 
             try
             {
@@ -42,7 +42,7 @@ namespace JalnoNia
                 if ((WinID >= 1 && WinID <= 101) == true && getWindow(WinID) != null)
                 {
                     // With several RNr children, each one creates a new regulator and registers
-                    // it, but only the last is kept in s and receives the settings.
+                    // it, but only the last is kept in regulator and receives the settings.
                     foreach (XmlNode tnode in node.ChildNodes)
                     {
                         switch (tnode.Name)
@@ -52,13 +52,13 @@ namespace JalnoNia
                                 // the whole node through the outer catch before anything is
                                 // registered.
                                 key = Convert.ToInt32(tnode.InnerXml);
-                                s = new CRegulator();
+                                regulator = new CRegulator();
                                 // A key above 32 still leaves key > 0, so the regulator is filled
                                 // in below but is not attached to any window; a key of 0 or less
                                 // skips the filling.
                                 if (key >= 1 && key <= 32)
                                 {
-                                    getWindow(WinID).addRegulator(key, s);
+                                    getWindow(WinID).addRegulator(key, regulator);
                                 }
                                 break;
                         }
@@ -66,7 +66,7 @@ namespace JalnoNia
 
                     // The second pass walks the same children again, so settings may appear before
                     // or after RNr in the file.
-                    if (key > 0 && s != null)
+                    if (key > 0 && regulator != null)
                     {
                         foreach (XmlNode tnode in node.ChildNodes)
                         {
@@ -76,94 +76,94 @@ namespace JalnoNia
                             switch (tnode.Name)
                             {
                                 case "Temp_Tollerans":
-                                    s.Temp_Tollerans = Convert.ToByte(tnode.InnerXml);
+                                    regulator.Temp_Tollerans = Convert.ToByte(tnode.InnerXml);
                                     break;
 
                                 // Each input comes as a dataID and dataPort pair of bytes; this
                                 // method only stores them on the regulator.
                                 case "InBOILERdataID":
-                                    s.InBOILERdataID = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InBOILERdataID = Convert.ToByte(tnode.InnerXml);
                                     break;
                                 case "InBOILERdataPort":
-                                    s.InBOILERdataPort = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InBOILERdataPort = Convert.ToByte(tnode.InnerXml);
                                     break;
                                 // InBOILERmintemp is the one setting here that is not an ID and
                                 // port pair; it goes to InBOILER_MIN_TEMP as a byte.
                                 case "InBOILERmintemp":
-                                    s.InBOILER_MIN_TEMP = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InBOILER_MIN_TEMP = Convert.ToByte(tnode.InnerXml);
                                     break;
 
                                 case "InCURRENT_TEMPdataID":
-                                    s.InCURRENT_TEMPdataID = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InCURRENT_TEMPdataID = Convert.ToByte(tnode.InnerXml);
                                     break;
                                 case "InCURRENT_TEMPdataPort":
-                                    s.InCURRENT_TEMPdataPort = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InCURRENT_TEMPdataPort = Convert.ToByte(tnode.InnerXml);
                                     break;
 
                                 case "InDAY_TEMPdataID":
-                                    s.InDAY_TEMPdataID = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InDAY_TEMPdataID = Convert.ToByte(tnode.InnerXml);
                                     break;
                                 case "InDAY_TEMPdataPort":
-                                    s.InDAY_TEMPdataPort = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InDAY_TEMPdataPort = Convert.ToByte(tnode.InnerXml);
                                     break;
                                 case "InDAY_TEMP_STEPdataID":
-                                    s.InDAY_TEMP_STEPdataID = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InDAY_TEMP_STEPdataID = Convert.ToByte(tnode.InnerXml);
                                     break;
                                 case "InDAY_TEMP_STEPdataPort":
-                                    s.InDAY_TEMP_STEPdataPort = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InDAY_TEMP_STEPdataPort = Convert.ToByte(tnode.InnerXml);
                                     break;
 
                                 case "InNIGHT_TEMPdataID":
-                                    s.InNIGHT_TEMPdataID = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InNIGHT_TEMPdataID = Convert.ToByte(tnode.InnerXml);
                                     break;
                                 case "InNIGHT_TEMPdataPort":
-                                    s.InNIGHT_TEMPdataPort = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InNIGHT_TEMPdataPort = Convert.ToByte(tnode.InnerXml);
                                     break;
                                 case "InNIGHT_TEMP_STEPdataID":
-                                    s.InNIGHT_TEMP_STEPdataID = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InNIGHT_TEMP_STEPdataID = Convert.ToByte(tnode.InnerXml);
                                     break;
                                 case "InNIGHT_TEMP_STEPdataPort":
-                                    s.InNIGHT_TEMP_STEPdataPort = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InNIGHT_TEMP_STEPdataPort = Convert.ToByte(tnode.InnerXml);
                                     break;
 
                                 case "InNIGHT_INTERVALLdataID":
-                                    s.InNIGHT_INTERVALLdataID = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InNIGHT_INTERVALLdataID = Convert.ToByte(tnode.InnerXml);
                                     break;
                                 case "InNIGHT_INTERVALLdataPort":
-                                    s.InNIGHT_INTERVALLdataPort = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InNIGHT_INTERVALLdataPort = Convert.ToByte(tnode.InnerXml);
                                     break;
 
                                 case "InNIGHT_MODEdataID":
-                                    s.InNIGHT_MODEdataID = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InNIGHT_MODEdataID = Convert.ToByte(tnode.InnerXml);
                                     break;
                                 case "InNIGHT_MODEdataPort":
-                                    s.InNIGHT_MODEdataPort = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InNIGHT_MODEdataPort = Convert.ToByte(tnode.InnerXml);
                                     break;
 
                                 case "InDAY_MODEdataID":
-                                    s.InDAY_MODEdataID = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InDAY_MODEdataID = Convert.ToByte(tnode.InnerXml);
                                     break;
                                 case "InDAY_MODEdataPort":
-                                    s.InDAY_MODEdataPort = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InDAY_MODEdataPort = Convert.ToByte(tnode.InnerXml);
                                     break;
 
                                 case "InAUTO_MODEdataID":
-                                    s.InAUTO_MODEdataID = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InAUTO_MODEdataID = Convert.ToByte(tnode.InnerXml);
                                     break;
                                 case "InAUTO_MODEdataPort":
-                                    s.InAUTO_MODEdataPort = Convert.ToByte(tnode.InnerXml);
+                                    regulator.InAUTO_MODEdataPort = Convert.ToByte(tnode.InnerXml);
                                     break;
 
                                 case "UtHEATERdataID":
-                                    s.UtHEATERdataID = Convert.ToByte(tnode.InnerXml);
+                                    regulator.UtHEATERdataID = Convert.ToByte(tnode.InnerXml);
                                     break;
                                 case "UtHEATERdataPort":
-                                    s.UtHEATERdataPort = Convert.ToByte(tnode.InnerXml);
+                                    regulator.UtHEATERdataPort = Convert.ToByte(tnode.InnerXml);
                                     // SetDataToSend gets whatever UtHEATERdataID holds at this
                                     // moment, so UtHEATERdataID must come before UtHEATERdataPort
                                     // in the file for the pair to match. Example: ID 4 followed by
                                     // Port 2 gives SetDataToSend(4, 2, 0).
-                                    WB.SetDataToSend(s.UtHEATERdataID, s.UtHEATERdataPort, 0);
+                                    WB.SetDataToSend(regulator.UtHEATERdataID, regulator.UtHEATERdataPort, 0);
                                     break;
                             }
                         }
