@@ -190,7 +190,7 @@ namespace JalnoNia
             // R, G and B are shared by both colour cases; each case assigns all three before using
             // them.
             byte R, G, B;
-            CValueTextImgSettings s = null;
+            CValueTextImgSettings settings = null;
 
             try
             {
@@ -202,10 +202,10 @@ namespace JalnoNia
                         {
                             case "VTSNr":
                                 key = Convert.ToInt32(tnode.InnerXml);
-                                s = new CValueTextImgSettings();
+                                settings = new CValueTextImgSettings();
                                 if (key >= 1 && key <= 32)
                                 {
-                                    getWindow(WinID).addValueTextImgSettings(key, s);
+                                    getWindow(WinID).addValueTextImgSettings(key, settings);
                                 }
                                 break;
                         }
@@ -213,7 +213,7 @@ namespace JalnoNia
 
                     // Runs only when an VTSNr element was found; the same key and range rules as
                     // the regulator loader apply.
-                    if (key > 0 && s != null)
+                    if (key > 0 && settings != null)
                     {
                         foreach (XmlNode tnode in node.ChildNodes)
                         {
@@ -230,51 +230,51 @@ namespace JalnoNia
                                 // arrives in its escaped form.
                                 case "Text1":
                                     if (tnode.InnerXml != "")
-                                        s.Text1 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                        settings.Text1 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
                                     break;
                                 case "Text2":
                                     if (tnode.InnerXml != "")
-                                        s.Text2 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                        settings.Text2 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
                                     break;
                                 case "Text3":
                                     if (tnode.InnerXml != "")
-                                        s.Text3 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                        settings.Text3 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
                                     break;
                                 case "Text4":
                                     if (tnode.InnerXml != "")
-                                        s.Text4 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                        settings.Text4 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
                                     break;
                                 case "Text5":
                                     if (tnode.InnerXml != "")
-                                        s.Text5 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                        settings.Text5 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
                                     break;
                                 case "Text6":
                                     if (tnode.InnerXml != "")
-                                        s.Text6 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                        settings.Text6 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
                                     break;
                                 case "Text7":
                                     if (tnode.InnerXml != "")
-                                        s.Text7 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                        settings.Text7 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
                                     break;
                                 case "Text8":
                                     if (tnode.InnerXml != "")
-                                        s.Text8 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                        settings.Text8 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
                                     break;
                                 // NedtrycktID is a byte, so a value above 255 throws and ends the
                                 // node through the outer catch.
                                 case "NedtrycktID":
                                     if (tnode.InnerXml != "")
-                                        s.NedtrycktID = Convert.ToByte(tnode.InnerXml);
+                                        settings.NedtrycktID = Convert.ToByte(tnode.InnerXml);
                                     break;
                                 // Image entries are stored as raw strings; nothing here loads or
                                 // checks the files.
                                 case "Img":
                                     if (tnode.InnerXml != "")
-                                        s.LeftImageStr = tnode.InnerXml;
+                                        settings.LeftImageStr = tnode.InnerXml;
                                     break;
                                 case "Img2":
                                     if (tnode.InnerXml != "")
-                                        s.RightImageStr = tnode.InnerXml;
+                                        settings.RightImageStr = tnode.InnerXml;
                                     break;
                                 // Colour channels are read by position, not by element name: the
                                 // first three children are taken as red, green and blue. Fewer
@@ -288,7 +288,7 @@ namespace JalnoNia
                                         G = Convert.ToByte(tnode.ChildNodes[1].InnerXml);
                                         B = Convert.ToByte(tnode.ChildNodes[2].InnerXml);
 
-                                        s.BackColor = Color.FromArgb(R, G, B);
+                                        settings.BackColor = Color.FromArgb(R, G, B);
                                     }
                                     catch (Exception ex)
                                     {
@@ -307,7 +307,7 @@ namespace JalnoNia
                                         G = Convert.ToByte(tnode.ChildNodes[1].InnerXml);
                                         B = Convert.ToByte(tnode.ChildNodes[2].InnerXml);
 
-                                        s.ForeColor = Color.FromArgb(R, G, B);
+                                        settings.ForeColor = Color.FromArgb(R, G, B);
                                     }
                                     catch (Exception ex)
                                     {
@@ -319,16 +319,16 @@ namespace JalnoNia
                                 // ScaleFactor of 1.5 gives a 15-point regular sans-serif font.
                                 case "FontSize":
                                     if (tnode.InnerXml != "")
-                                        s.FontSettings = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, (float)Convert.ToDecimal(tnode.InnerXml) * WB.ScaleFactor, System.Drawing.FontStyle.Regular);
+                                        settings.FontSettings = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, (float)Convert.ToDecimal(tnode.InnerXml) * WB.ScaleFactor, System.Drawing.FontStyle.Regular);
                                     break;
                                 // X and Y go to Left and Top unscaled, unlike the font size.
                                 case "X":
                                     if (tnode.InnerXml != "")
-                                        s.Left = Convert.ToInt32(tnode.InnerXml);
+                                        settings.Left = Convert.ToInt32(tnode.InnerXml);
                                     break;
                                 case "Y":
                                     if (tnode.InnerXml != "")
-                                        s.Top = Convert.ToInt32(tnode.InnerXml);
+                                        settings.Top = Convert.ToInt32(tnode.InnerXml);
                                     break;
                             }
                         }
@@ -350,7 +350,7 @@ namespace JalnoNia
         private void LoadValdatorAutomatikSettings(XmlNode node, int WinID)
         {
             int key = 0;
-            CValdatorAutomatik s = null;
+            CValdatorAutomatik valdator = null;
 
             try
             {
@@ -363,17 +363,17 @@ namespace JalnoNia
                             case "VALDATORNr":
                                 key = Convert.ToInt32(tnode.InnerXml);
                                 // As in the other loaders, the object is created even when the key
-                                // is out of range; in that case it is only held in s.
-                                s = new CValdatorAutomatik();
+                                // is out of range; in that case it is only held in valdator.
+                                valdator = new CValdatorAutomatik();
                                 if (key >= 1 && key <= 32)
                                 {
-                                    getWindow(WinID).addValdatorAuoSettings(key, s);
+                                    getWindow(WinID).addValdatorAuoSettings(key, valdator);
                                 }
                                 break;
                         }
                     }
 
-                    if (key > 0 && s != null)
+                    if (key > 0 && valdator != null)
                     {
                         foreach (XmlNode tnode in node.ChildNodes)
                         {
@@ -401,7 +401,7 @@ namespace JalnoNia
         private void LoadValdatorAutomatikSettings2023(XmlNode node, int WinID)
         {
             int key = 0;
-            CValdatorAutomatik2023 s = null;
+            CValdatorAutomatik2023 valdator = null;
 
             try
             {
@@ -413,16 +413,16 @@ namespace JalnoNia
                         {
                             case "VALDATORNr":
                                 key = Convert.ToInt32(tnode.InnerXml);
-                                s = new CValdatorAutomatik2023();
+                                valdator = new CValdatorAutomatik2023();
                                 if (key >= 1 && key <= 32)
                                 {
-                                    getWindow(WinID).addValdatorAuoSettings2023(key, s);
+                                    getWindow(WinID).addValdatorAuoSettings2023(key, valdator);
                                 }
                                 break;
                         }
                     }
 
-                    if (key > 0 && s != null)
+                    if (key > 0 && valdator != null)
                     {
                         foreach (XmlNode tnode in node.ChildNodes)
                         {
@@ -449,7 +449,7 @@ namespace JalnoNia
         private void LoadBerlexSettings(XmlNode node, int WinID)
         {
             int key = 0;
-            CBerlex s = null;
+            CBerlex berlex = null;
 
             try
             {
@@ -461,16 +461,16 @@ namespace JalnoNia
                         {
                             case "BerlexNr":
                                 key = Convert.ToInt32(tnode.InnerXml);
-                                s = new CBerlex();
+                                berlex = new CBerlex();
                                 if (key >= 1 && key <= 32)
                                 {
-                                    getWindow(WinID).addBerlexSettings(key, s);
+                                    getWindow(WinID).addBerlexSettings(key, berlex);
                                 }
                                 break;
                         }
                     }
 
-                    if (key > 0 && s != null)
+                    if (key > 0 && berlex != null)
                     {
                         foreach (XmlNode tnode in node.ChildNodes)
                         {
@@ -534,7 +534,7 @@ namespace JalnoNia
         private void LoadVictronButtons(XmlNode node, int WinID)
         {
             int key = 0;
-            CVictronButtons s = null;
+            CVictronButtons button = null;
 
             try
             {
@@ -548,16 +548,16 @@ namespace JalnoNia
                             // and any positive key fills it in.
                             case "Nr":
                                 key = Convert.ToInt32(tnode.InnerXml);
-                                s = new CVictronButtons();
+                                button = new CVictronButtons();
                                 if (key >= 1 && key <= 32)
                                 {
-                                    getWindow(WinID).addVictronButton(key, s);
+                                    getWindow(WinID).addVictronButton(key, button);
                                 }
                                 break;
                         }
                     }
 
-                    if (key > 0 && s != null)
+                    if (key > 0 && button != null)
                     {
                         foreach (XmlNode tnode in node.ChildNodes)
                         {
@@ -566,20 +566,20 @@ namespace JalnoNia
                                 // Name is stored as raw InnerXml with no empty check, so an empty
                                 // element sets an empty name.
                                 case "Name":
-                                    s.Name = tnode.InnerXml;
+                                    button.Name = tnode.InnerXml;
                                     break;
                                 // Type must match one of the four strings exactly, including case
                                 // and spacing; any other text leaves ButtonType at the value
                                 // CVictronButtons starts with.
                                 case "Type":
                                     if (tnode.InnerXml == "Charger only")
-                                        s.ButtonType = E_VictronState.CHARGE_ONLY;
+                                        button.ButtonType = E_VictronState.CHARGE_ONLY;
                                     if (tnode.InnerXml == "Inverter only")
-                                        s.ButtonType = E_VictronState.INVERTER_ONLY;
+                                        button.ButtonType = E_VictronState.INVERTER_ONLY;
                                     if (tnode.InnerXml == "On")
-                                        s.ButtonType = E_VictronState.ON;
+                                        button.ButtonType = E_VictronState.ON;
                                     if (tnode.InnerXml == "Off")
-                                        s.ButtonType = E_VictronState.OFF;
+                                        button.ButtonType = E_VictronState.OFF;
 
                                     break;
                                 // Img, Img2 and Sound keep their previous values when the element
@@ -587,34 +587,34 @@ namespace JalnoNia
                                 case "Img":
                                     if (tnode.InnerXml != "")
                                     {
-                                        s.Img = tnode.InnerXml;
+                                        button.Img = tnode.InnerXml;
                                     }
                                     break;
                                 case "Img2":
                                     if (tnode.InnerXml != "")
                                     {
-                                        s.Img2 = tnode.InnerXml;
+                                        button.Img2 = tnode.InnerXml;
                                     }
                                     break;
                                 case "Sound":
                                     if (tnode.InnerXml != "")
                                     {
-                                        s.SoundFile = tnode.InnerXml;
+                                        button.SoundFile = tnode.InnerXml;
                                     }
                                     break;
                                 // Position and size are taken as given, with no ScaleFactor
                                 // applied.
                                 case "X":
-                                    s.Left = Convert.ToInt32(tnode.InnerXml);
+                                    button.Left = Convert.ToInt32(tnode.InnerXml);
                                     break;
                                 case "Y":
-                                    s.Top = Convert.ToInt32(tnode.InnerXml);
+                                    button.Top = Convert.ToInt32(tnode.InnerXml);
                                     break;
                                 case "Width":
-                                    s.Width = Convert.ToInt32(tnode.InnerXml);
+                                    button.Width = Convert.ToInt32(tnode.InnerXml);
                                     break;
                                 case "Height":
-                                    s.Height = Convert.ToInt32(tnode.InnerXml);
+                                    button.Height = Convert.ToInt32(tnode.InnerXml);
                                     break;
                             }
                         }
@@ -634,7 +634,7 @@ namespace JalnoNia
         private void LoadVictronLeds(XmlNode node, int WinID)
         {
             int key = 0;
-            CVictronLed s = null;
+            CVictronLed led = null;
 
             try
             {
@@ -646,23 +646,23 @@ namespace JalnoNia
                         {
                             case "Nr":
                                 key = Convert.ToInt32(tnode.InnerXml);
-                                s = new CVictronLed();
+                                led = new CVictronLed();
                                 if (key >= 1 && key <= 32)
                                 {
-                                    getWindow(WinID).addVictronLed(key, s);
+                                    getWindow(WinID).addVictronLed(key, led);
                                 }
                                 break;
                         }
                     }
 
-                    if (key > 0 && s != null)
+                    if (key > 0 && led != null)
                     {
                         foreach (XmlNode tnode in node.ChildNodes)
                         {
                             switch (tnode.Name)
                             {
                                 case "Name":
-                                    s.Name = tnode.InnerXml;
+                                    led.Name = tnode.InnerXml;
                                     break;
 
                                 case "Type":
@@ -671,48 +671,48 @@ namespace JalnoNia
                                     // the comparison is exact, and text not in the list leaves
                                     // LedType unchanged.
                                     if (tnode.InnerXml == "LED_MAINS")
-                                        s.LedType = E_LedType.LED_MAINS;
+                                        led.LedType = E_LedType.LED_MAINS;
                                     if (tnode.InnerXml == "LED_ABSORPTION")
-                                        s.LedType = E_LedType.LED_ABSTORTION;
+                                        led.LedType = E_LedType.LED_ABSTORTION;
                                     if (tnode.InnerXml == "LED_BULK")
-                                        s.LedType = E_LedType.LED_BULK;
+                                        led.LedType = E_LedType.LED_BULK;
                                     if (tnode.InnerXml == "LED_FLOAT")
-                                        s.LedType = E_LedType.LED_FLOAT;
+                                        led.LedType = E_LedType.LED_FLOAT;
                                     if (tnode.InnerXml == "LED_INVERTER")
-                                        s.LedType = E_LedType.LED_INVERTER;
+                                        led.LedType = E_LedType.LED_INVERTER;
                                     if (tnode.InnerXml == "LED_OVERLOAD")
-                                        s.LedType = E_LedType.LED_OVERLOAD;
+                                        led.LedType = E_LedType.LED_OVERLOAD;
                                     if (tnode.InnerXml == "LED_LOW_BAT")
-                                        s.LedType = E_LedType.LED_LOW_BAT;
+                                        led.LedType = E_LedType.LED_LOW_BAT;
                                     if (tnode.InnerXml == "LED_TEMP")
-                                        s.LedType = E_LedType.LED_TEMP;
+                                        led.LedType = E_LedType.LED_TEMP;
                                     break;
 
                                 case "Img":
                                     if (tnode.InnerXml != "")
                                     {
-                                        s.Img = tnode.InnerXml;
+                                        led.Img = tnode.InnerXml;
                                     }
                                     break;
                                 case "Img2":
                                     if (tnode.InnerXml != "")
                                     {
-                                        s.Img2 = tnode.InnerXml;
+                                        led.Img2 = tnode.InnerXml;
                                     }
                                     break;
                                 // As with the buttons, these four fields have no empty check and
                                 // throw on empty text.
                                 case "X":
-                                    s.Left = Convert.ToInt32(tnode.InnerXml);
+                                    led.Left = Convert.ToInt32(tnode.InnerXml);
                                     break;
                                 case "Y":
-                                    s.Top = Convert.ToInt32(tnode.InnerXml);
+                                    led.Top = Convert.ToInt32(tnode.InnerXml);
                                     break;
                                 case "Width":
-                                    s.Width = Convert.ToInt32(tnode.InnerXml);
+                                    led.Width = Convert.ToInt32(tnode.InnerXml);
                                     break;
                                 case "Height":
-                                    s.Height = Convert.ToInt32(tnode.InnerXml);
+                                    led.Height = Convert.ToInt32(tnode.InnerXml);
                                     break;
                             }
                         }
@@ -735,7 +735,7 @@ namespace JalnoNia
         {
             int key = 0;
             byte R, G, B;
-            CVictronValueTextImg s = null;
+            CVictronValueTextImg valueText = null;
 
             try
             {
@@ -747,16 +747,16 @@ namespace JalnoNia
                         {
                             case "Nr":
                                 key = Convert.ToInt32(tnode.InnerXml);
-                                s = new CVictronValueTextImg();
+                                valueText = new CVictronValueTextImg();
                                 if (key >= 1 && key <= 32)
                                 {
-                                    getWindow(WinID).addVictronValueText(key, s);
+                                    getWindow(WinID).addVictronValueText(key, valueText);
                                 }
                                 break;
                         }
                     }
 
-                    if (key > 0 && s != null)
+                    if (key > 0 && valueText != null)
                     {
                         foreach (XmlNode tnode in node.ChildNodes)
                         {
@@ -769,66 +769,66 @@ namespace JalnoNia
                                 // LoadValueTextSettings, and empty ones are skipped.
                                 case "Text1":
                                     if (tnode.InnerXml != "")
-                                        s.Text1 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                        valueText.Text1 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
                                     break;
                                 case "Text2":
                                     if (tnode.InnerXml != "")
-                                        s.Text3 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
+                                        valueText.Text3 = WB.StringCompensate_SingelANDToDoubleAND(tnode.InnerXml);
                                     break;
                                 // MaxCurrent and ShoreCurrent are matched exactly; any other text,
                                 // including an empty one, falls back to MAX_CURRENT instead of
                                 // keeping the previous type.
                                 case "Type":
                                     if (tnode.InnerXml == "MaxCurrent")
-                                        s.Type = VitronSettingsType.MAX_CURRENT;
+                                        valueText.Type = VitronSettingsType.MAX_CURRENT;
                                     else if (tnode.InnerXml == "ShoreCurrent")
                                     {
-                                        s.Type = VitronSettingsType.SHORE_CURRENT;
+                                        valueText.Type = VitronSettingsType.SHORE_CURRENT;
                                     }
                                     else
-                                        s.Type = VitronSettingsType.MAX_CURRENT;
+                                        valueText.Type = VitronSettingsType.MAX_CURRENT;
                                     break;
                                 // BitMax, BitMin, ValueMax and ValueMin are read as plain integers
                                 // and stored as given; no comparison between them is made here.
                                 case "BitMax":
                                     if (tnode.InnerXml != "")
-                                        s.BitMax = Convert.ToInt32(tnode.InnerXml);
+                                        valueText.BitMax = Convert.ToInt32(tnode.InnerXml);
                                     break;
 
                                 case "BitMin":
                                     if (tnode.InnerXml != "")
-                                        s.BitMin = Convert.ToInt32(tnode.InnerXml);
+                                        valueText.BitMin = Convert.ToInt32(tnode.InnerXml);
                                     break;
 
                                 case "ValueMax":
                                     if (tnode.InnerXml != "")
-                                        s.ValueMax = Convert.ToInt32(tnode.InnerXml);
+                                        valueText.ValueMax = Convert.ToInt32(tnode.InnerXml);
                                     break;
 
                                 case "ValueMin":
                                     if (tnode.InnerXml != "")
-                                        s.ValueMin = Convert.ToInt32(tnode.InnerXml);
+                                        valueText.ValueMin = Convert.ToInt32(tnode.InnerXml);
                                     break;
 
                                 // BitStart goes to BitValue as a byte, so it must be 0 to 255,
                                 // while Step goes to BitStep as an int.
                                 case "BitStart":
                                     if (tnode.InnerXml != "")
-                                        s.BitValue = Convert.ToByte(tnode.InnerXml);
+                                        valueText.BitValue = Convert.ToByte(tnode.InnerXml);
                                     break;
 
                                 case "Step":
                                     if (tnode.InnerXml != "")
-                                        s.BitStep = Convert.ToInt32(tnode.InnerXml);
+                                        valueText.BitStep = Convert.ToInt32(tnode.InnerXml);
                                     break;
 
                                 case "Img":
                                     if (tnode.InnerXml != "")
-                                        s.LeftImageStr = tnode.InnerXml;
+                                        valueText.LeftImageStr = tnode.InnerXml;
                                     break;
                                 case "Img2":
                                     if (tnode.InnerXml != "")
-                                        s.RightImageStr = tnode.InnerXml;
+                                        valueText.RightImageStr = tnode.InnerXml;
                                     break;
                                 // Same positional R, G, B reading as in LoadValueTextSettings, but
                                 // a failure here is caught only by the outer handler.
@@ -837,32 +837,32 @@ namespace JalnoNia
                                     G = Convert.ToByte(tnode.ChildNodes[1].InnerXml);
                                     B = Convert.ToByte(tnode.ChildNodes[2].InnerXml);
 
-                                    s.BackColor = Color.FromArgb(R, G, B);
+                                    valueText.BackColor = Color.FromArgb(R, G, B);
                                     break;
                                 case "FrontColor":
                                     R = Convert.ToByte(tnode.ChildNodes[0].InnerXml);
                                     G = Convert.ToByte(tnode.ChildNodes[1].InnerXml);
                                     B = Convert.ToByte(tnode.ChildNodes[2].InnerXml);
 
-                                    s.ForeColor = Color.FromArgb(R, G, B);
+                                    valueText.ForeColor = Color.FromArgb(R, G, B);
                                     break;
                                 case "FontSize":
                                     // No empty check here, so an empty FontSize throws; otherwise
                                     // the size is scaled by WB.ScaleFactor, as in the other text
                                     // loader.
-                                    s.FontSettings = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, (float)Convert.ToDecimal(tnode.InnerXml) * WB.ScaleFactor, System.Drawing.FontStyle.Regular);
+                                    valueText.FontSettings = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, (float)Convert.ToDecimal(tnode.InnerXml) * WB.ScaleFactor, System.Drawing.FontStyle.Regular);
                                     break;
                                 case "X":
-                                    s.Left = Convert.ToInt32(tnode.InnerXml);
+                                    valueText.Left = Convert.ToInt32(tnode.InnerXml);
                                     break;
                                 case "Y":
-                                    s.Top = Convert.ToInt32(tnode.InnerXml);
+                                    valueText.Top = Convert.ToInt32(tnode.InnerXml);
                                     break;
                                 case "Width":
-                                    s.Width = Convert.ToInt32(tnode.InnerXml);
+                                    valueText.Width = Convert.ToInt32(tnode.InnerXml);
                                     break;
                                 case "Height":
-                                    s.Height = Convert.ToInt32(tnode.InnerXml);
+                                    valueText.Height = Convert.ToInt32(tnode.InnerXml);
                                     break;
                             }
                         }
@@ -879,20 +879,20 @@ namespace JalnoNia
         #region Video
         /// <summary>
         /// Creates one CVideoCE for the node, names it after its window and number, and sets its
-        /// bounds. The object exists before the number is read, so s is never null and only key
+        /// bounds. The object exists before the number is read, so video is never null and only key
         /// &gt; 0 gates the second pass.
         /// </summary>
         private void LoadVideoCE(XmlNode node, int WinID)
         {
             int key = 0;
-            CVideoCE s;
+            CVideoCE video;
 
 
             try
             {
                 if ((WinID >= 1 && WinID <= 101) == true && getWindow(WinID) != null)
                 {
-                    s = new CVideoCE();
+                    video = new CVideoCE();
 
                     foreach (XmlNode tnode in node.ChildNodes)
                     {
@@ -906,9 +906,9 @@ namespace JalnoNia
                                 if (key >= 1 && key <= 32)
                                 {
                                     // Example: window 5, number 2 gives the name Window5 Nr2.
-                                    s.name = "Window" + WinID.ToString() + " Nr" + key.ToString();
+                                    video.name = "Window" + WinID.ToString() + " Nr" + key.ToString();
 
-                                    getWindow(WinID).addVideoCE(key, s);
+                                    getWindow(WinID).addVideoCE(key, video);
                                 }
                                 break;
                         }
@@ -916,23 +916,23 @@ namespace JalnoNia
 
                     // A key above 32 still passes this check, so the bounds are set on an object
                     // that no window holds.
-                    if (key > 0 && s != null)
+                    if (key > 0 && video != null)
                     {
                         foreach (XmlNode tnode in node.ChildNodes)
                         {
                             switch (tnode.Name)
                             {
                                 case "X":
-                                    s.Left = Convert.ToInt32(tnode.InnerXml);
+                                    video.Left = Convert.ToInt32(tnode.InnerXml);
                                     break;
                                 case "Y":
-                                    s.Top = Convert.ToInt32(tnode.InnerXml);
+                                    video.Top = Convert.ToInt32(tnode.InnerXml);
                                     break;
                                 case "Width":
-                                    s.Width = Convert.ToInt32(tnode.InnerXml);
+                                    video.Width = Convert.ToInt32(tnode.InnerXml);
                                     break;
                                 case "Height":
-                                    s.Height = Convert.ToInt32(tnode.InnerXml);
+                                    video.Height = Convert.ToInt32(tnode.InnerXml);
                                     break;
                             }
                         }
