@@ -130,8 +130,7 @@ namespace JalnoNia
                 }
                 catch (Exception)
                 {
-                    bool[] flagArray1 = null;
-                    return flagArray1;
+                    return null;
                 }
             }
             set
@@ -331,9 +330,8 @@ namespace JalnoNia
                 }
                 return false;
             }
-            catch (Exception exception1)
+            catch (Exception e)
             {
-                Exception e = exception1;
                 this.OnTimeOut(EventArgs.Empty);
                 this.WB.NotifyAboutError("ERROR -->COM.Start2: ", e.Message);
                 return false;
@@ -384,9 +382,8 @@ namespace JalnoNia
                 }
                 return true;
             }
-            catch (Exception exception3)
+            catch (Exception e)
             {
-                Exception e = exception3;
                 this.WB.SaveConnectionStatusToFile("StopError : " + e.Message);
                 this.WB.NotifyAboutError("COM.Stop: ", e.Message);
                 return false;
@@ -410,8 +407,7 @@ namespace JalnoNia
             // The getter always returns 10.
             get
             {
-                int num1 = 10;
-                return num1;
+                return 10;
             }
             set
             {
@@ -421,9 +417,8 @@ namespace JalnoNia
                     {
                     }
                 }
-                catch (Exception exception1)
+                catch (Exception exception)
                 {
-                    Exception exception = exception1;
                     this.WB.NotifyAboutError("COM.LongTimeout", exception.Message);
                 }
             }
@@ -475,9 +470,8 @@ namespace JalnoNia
                     this.OnComStatusChanged(EventArgs.Empty);
                 }
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                Exception exception = exception1;
                 this.WB.NotifyAboutError("COM.OnTimeOut", exception.Message);
             }
         }
@@ -493,9 +487,8 @@ namespace JalnoNia
                     this.OnComStatusChanged(EventArgs.Empty);
                 }
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                Exception exception = exception1;
                 this.WB.NotifyAboutError("COM.OnOnline", exception.Message);
             }
         }
@@ -511,9 +504,8 @@ namespace JalnoNia
                     this.OnComStatusChanged(EventArgs.Empty);
                 }
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                Exception exception = exception1;
                 this.WB.NotifyAboutError("COM.OnDisconnecting", exception.Message);
             }
         }
@@ -541,9 +533,8 @@ namespace JalnoNia
                     this.WB.SaveConnectionStatusToFile("OnOffline 4 " + this._ComStatus.ToString());
                 }
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                Exception exception = exception1;
                 this.WB.NotifyAboutError("COM.OnOffline", exception.Message);
             }
         }
@@ -559,9 +550,8 @@ namespace JalnoNia
                     this.OnComStatusChanged(EventArgs.Empty);
                 }
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                Exception exception = exception1;
                 this.WB.NotifyAboutError("COM.OnConnecting", exception.Message);
             }
         }
@@ -601,9 +591,8 @@ namespace JalnoNia
                         break;
                 }
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                Exception exception = exception1;
                 this.WB.NotifyAboutError("COM.OnComStatusChanged", exception.Message);
             }
         }
@@ -632,9 +621,8 @@ namespace JalnoNia
                     this.WB.SaveConnectionStatusToFile("OnValueTextSettingUpdated");
                 }
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                Exception exception = exception1;
                 this.WB.NotifyAboutError("WB.OnValueTextSettingUpdated", exception.Message);
             }
         }
@@ -664,9 +652,8 @@ namespace JalnoNia
                     }
                 }
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                Exception exception = exception1;
                 this.WB.NotifyAboutError("WB.OnValueTextSettingUpdated", exception.Message);
             }
         }
@@ -683,9 +670,8 @@ namespace JalnoNia
                     this.ChargerConnected(this, e);
                 }
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                Exception exception = exception1;
                 this.WB.NotifyAboutError("WB.OnChargerConnected", exception.Message);
             }
         }
@@ -701,9 +687,8 @@ namespace JalnoNia
                     this.ChargerDisconnected(this, e);
                 }
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                Exception exception = exception1;
                 this.WB.NotifyAboutError("WB.OnChargerDisconnected", exception.Message);
             }
         }
