@@ -205,13 +205,13 @@ namespace JalnoNia
                 // Flags are cleared after delivery, so each arrival is reported at most once.
                 // Anything set by the comms side between delivery and this reset is dropped.
                 this.NyIndataFinns = false;
-                int num2 = 0;
+                int i = 0;
                 do
                 {
-                    this.nyIndataID[num2] = false;
-                    num2++;
+                    this.nyIndataID[i] = false;
+                    i++;
                 }
-                while (num2 <= 0x18);
+                while (i <= 0x18);
             }
             catch (Exception exception)
             {
@@ -709,30 +709,30 @@ namespace JalnoNia
             try
             {
                 // The folder comes from the executing assembly's first module path.
-                String problemPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
-                String altgPath = problemPath + "\\Main_Alive.xml";
+                String strExePath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
+                String filePath = strExePath + "\\Main_Alive.xml";
 
                 XmlDocument _doc = new XmlDocument();
                 try
                 {
                     //om filen finns, läs in alla Element
-                    if (this.WB.FileExists(altgPath))
+                    if (this.WB.FileExists(filePath))
                     {
                         // If the existing file cannot be parsed, the catch below deletes it so
                         // that a fresh file is created in the next step.
-                        _doc.Load(altgPath);
+                        _doc.Load(filePath);
                     }
                 }
                 catch
                 {
-                    File.Delete(altgPath);
+                    File.Delete(filePath);
                 }
-                if (!this.WB.FileExists(altgPath))
+                if (!this.WB.FileExists(filePath))
                 {
                     try
                     {
                         // Writes a new document that holds only an empty root element.
-                        XmlTextWriter xtw = new XmlTextWriter(altgPath, null);
+                        XmlTextWriter xtw = new XmlTextWriter(filePath, null);
 
                         xtw.WriteStartDocument();
                         xtw.WriteStartElement("root");
@@ -746,7 +746,7 @@ namespace JalnoNia
 
                 // Reloads from disk so the document always reflects the file, whether it was just
                 // created or already there.
-                _doc.Load(altgPath);
+                _doc.Load(filePath);
                 XmlNode _doc_el = _doc.DocumentElement;
                 try
                 {
@@ -805,7 +805,7 @@ namespace JalnoNia
 
                 }
                 // The whole document is rewritten on every call.
-                _doc.Save(altgPath);
+                _doc.Save(filePath);
             }
             catch (Exception)
             {
