@@ -598,10 +598,9 @@ namespace JalnoNia
             Thread thread = new Thread(() => { exists = File.Exists(path); });
             thread.Priority = ThreadPriority.Highest;
             thread.Start();
-            bool cancel = thread.Join(100);
             // A timeout is reported as absent, and the logging callers then write a new empty file
             // over the path.
-            if (!cancel) { exists = false; thread.Abort(); }
+            if (!thread.Join(100)) { exists = false; thread.Abort(); }
             return exists;
         }
         #endregion
