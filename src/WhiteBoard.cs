@@ -223,8 +223,6 @@ namespace JalnoNia
                     if (inData[ID - 1, Port - 1] != value)
                     {
                         inData[ID - 1, Port - 1] = value;
-                        Boolean[] bArray = new Boolean[25];
-                        bArray[ID - 1] = true;
                         COM.NyIndataFinns = true;
                         COM.nyIndataID[ID - 1] = true;
                     }
