@@ -44,8 +44,7 @@ namespace JalnoNia
 
         public void startWatchDog()
         {
-            object v = new object();
-            vakt = v;
+            vakt = new object();
             larmat = false;
             if (timer == null)
                 timer = new System.Threading.Timer(Check, null, 500, 500);
