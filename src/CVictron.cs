@@ -684,13 +684,13 @@ namespace JalnoNia
                                     total += System.Convert.ToUInt32(L[i + 4]) << 8;
                                     total += System.Convert.ToUInt32(L[i + 3]);
                                     // PhaseInfo is byte 6 of the frame.
-                                    PhaseInfo = System.Convert.ToByte(L[i + 6]);
+                                    PhaseInfo = L[i + 6];
 
                                     // Bytes 7 and 8 form a little-endian 16-bit raw voltage.
                                     // Example: 0x10 and 0x05 give 16 + 1280 = 1296.
                                     DC_Volt = System.Convert.ToUInt16(L[i + 7]);
                                     DC_Volt += System.Convert.ToUInt16(L[i + 8] << 8); 
-                                    DcVolage = Convert.ToDecimal(DC_Volt/100m);
+                                    DcVolage = DC_Volt/100m;
 
                                     // Bytes 9-11 and bytes 12-14 are each read as little-endian
                                     // 24-bit raw currents, lowest byte first.
@@ -778,13 +778,13 @@ namespace JalnoNia
                                     // Each counter is a big-endian 16-bit pair taken from bytes
                                     // 7-8, 9-10 and 11-12. Example: 0x01 and 0x2C give 256 + 44 =
                                     // 300.
-                                    MasterProgress = System.Convert.ToInt32(L[i + 7] << 8);
+                                    MasterProgress = L[i + 7] << 8;
                                     MasterProgress += L[i + 8];
 
-                                    SlaveProgress = System.Convert.ToInt32(L[i + 9] << 8);
+                                    SlaveProgress = L[i + 9] << 8;
                                     SlaveProgress += L[i + 10];
 
-                                    LowestSlaveProgress = System.Convert.ToInt32(L[i + 11] << 8);
+                                    LowestSlaveProgress = L[i + 11] << 8;
                                     LowestSlaveProgress += L[i + 12];
 
                                     retValue = true;
