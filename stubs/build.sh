@@ -8,6 +8,6 @@ gcc -shared -fPIC -O2 -o bin/libptyshim.so ptyshim.c -ldl
 gcc -shared -fPIC -O2 -o bin/libcoredll.so coredll.c -ldl
 gcc -shared -fPIC -O2 -o bin/libbacklight.so backlight.c -ldl
 gcc -shared -fPIC -O2 -o bin/libvideocam.so videocam.c
-# The CAN card's driver and the machine's controller (issue 4).
+# The CAN card's driver and the machine's controller.
 gcc -shared -fPIC -O2 -o bin/libcalnoria.so calnoria.c
 gcc -O2 -o bin/controller controller.c
