@@ -223,8 +223,6 @@ namespace JalnoNia
                     if (inData[ID - 1, Port - 1] != value)
                     {
                         inData[ID - 1, Port - 1] = value;
-                        Boolean[] bArray = new Boolean[25];
-                        bArray[ID - 1] = true;
                         COM.NyIndataFinns = true;
                         COM.nyIndataID[ID - 1] = true;
                     }
@@ -598,10 +596,9 @@ namespace JalnoNia
             Thread thread = new Thread(() => { exists = File.Exists(path); });
             thread.Priority = ThreadPriority.Highest;
             thread.Start();
-            bool cancel = thread.Join(100);
             // A timeout is reported as absent, and the logging callers then write a new empty file
             // over the path.
-            if (!cancel) { exists = false; thread.Abort(); }
+            if (!thread.Join(100)) { exists = false; thread.Abort(); }
             return exists;
         }
         #endregion
