@@ -329,7 +329,7 @@ namespace JalnoNia
                 {
                     // Touches inside 0..Width are scaled; touches outside snap to the ends of the
                     // range.
-                    xPos = (int)screenPosX;
+                    xPos = screenPosX;
 
                     // Position across the width as a fraction, e.g. x 50 on a 200-pixel panel
                     // gives 0.25; with X_BitMin 0 and X_BitMax 100 that becomes 0.25 * 100 + 0.5 =
@@ -344,7 +344,7 @@ namespace JalnoNia
                     else
                     {
                         // A zero or reversed span uses X_BitMax directly.
-                        tmpX_NedtrycktMinMax = (int)X_BitMax;
+                        tmpX_NedtrycktMinMax = X_BitMax;
                     }
                 }
                 else
@@ -354,11 +354,11 @@ namespace JalnoNia
                     {
                         // A touch left of the panel gives the minimum, and one right of it gives
                         // the maximum.
-                        tmpX_NedtrycktMinMax = (int)(X_BitMin);
+                        tmpX_NedtrycktMinMax = X_BitMin;
                     }
                     if (screenPosX > this.Width)
                     {
-                        tmpX_NedtrycktMinMax = (int)(X_BitMax);
+                        tmpX_NedtrycktMinMax = X_BitMax;
                     }
                 }
 
@@ -368,7 +368,7 @@ namespace JalnoNia
                     // Screen Y grows downward, so the axis is flipped: on a 100-pixel panel a
                     // touch at y 25 becomes 75, or 0.75 of the span, so the top edge gives the
                     // largest value.
-                    yPos = (int)(this.Height - screenPosY);
+                    yPos = this.Height - screenPosY;
 
                     float yPosProcentuellt = (float)yPos / (float)this.Height;
 
@@ -379,7 +379,7 @@ namespace JalnoNia
                     }
                     else
                     {
-                        tmpY_NedtrycktMinMax = (int)Y_BitMax;
+                        tmpY_NedtrycktMinMax = Y_BitMax;
                     }
 
                 }
@@ -390,11 +390,11 @@ namespace JalnoNia
                     {
                         // A touch above the panel gives Y_BitMax and one below it gives Y_BitMin,
                         // matching the flipped axis.
-                        tmpY_NedtrycktMinMax = (int)(Y_BitMax);
+                        tmpY_NedtrycktMinMax = Y_BitMax;
                     }
                     if (screenPosY > this.Height)
                     {
-                        tmpY_NedtrycktMinMax = (int)(Y_BitMin);
+                        tmpY_NedtrycktMinMax = Y_BitMin;
                     }
                 }
 
@@ -579,20 +579,20 @@ namespace JalnoNia
                                 // give 2, so a touch at x 30 sends 60, or 140 with InvertX. A zero
                                 // size leaves the factor at 0, which keeps the value at the end of
                                 // the range.
-                                procentX = (float)((X_BitMax - X_BitMin) / (float)this.Width);
+                                procentX = (X_BitMax - X_BitMin) / (float)this.Width;
                             }
 
                             float procentY = 0;
                             if (this.Height > 0)
                             {
-                                procentY = (float)((Y_BitMax - Y_BitMin) / (float)this.Height);
+                                procentY = (Y_BitMax - Y_BitMin) / (float)this.Height;
                             }
 
                             if (this.InvertX)
                             {
                                 if (tmpX < 0)
                                 {
-                                    X_Value = (int)X_BitMax;
+                                    X_Value = X_BitMax;
                                 }
                                 else
                                 {
@@ -603,7 +603,7 @@ namespace JalnoNia
                             {
                                 if (tmpX < 0)
                                 {
-                                    X_Value = (int)X_BitMin;
+                                    X_Value = X_BitMin;
                                 }
                                 else
                                 {
@@ -615,7 +615,7 @@ namespace JalnoNia
                             {
                                 if (tmpY < 0)
                                 {
-                                    Y_Value = (int)Y_BitMin;
+                                    Y_Value = Y_BitMin;
                                 }
                                 else
                                 {
@@ -628,7 +628,7 @@ namespace JalnoNia
                                 // Y_BitMax.
                                 if (tmpY < 0)
                                 {
-                                    Y_Value = (int)Y_BitMax;
+                                    Y_Value = Y_BitMax;
                                 }
                                 else
                                 {
@@ -768,20 +768,20 @@ namespace JalnoNia
                         float procentX = 0;
                         if (this.Width > 0)
                         {
-                            procentX = (float)((X_BitMax - X_BitMin) / (float)this.Width);
+                            procentX = (X_BitMax - X_BitMin) / (float)this.Width;
                         }
 
                         float procentY = 0;
                         if (this.Height > 0)
                         {
-                            procentY = (float)((Y_BitMax - Y_BitMin) / (float)this.Height);
+                            procentY = (Y_BitMax - Y_BitMin) / (float)this.Height;
                         }
 
                         if (this.InvertX)
                         {
                             if (middleTmpX < 0)
                             {
-                                X_Value = (int)X_BitMax;
+                                X_Value = X_BitMax;
                             }
                             else
                             {
@@ -792,7 +792,7 @@ namespace JalnoNia
                         {
                             if (middleTmpX < 0)
                             {
-                                X_Value = (int)X_BitMin;
+                                X_Value = X_BitMin;
                             }
                             else
                             {
@@ -804,7 +804,7 @@ namespace JalnoNia
                         {
                             if (middleTmpY < 0)
                             {
-                                Y_Value = (int)Y_BitMin;
+                                Y_Value = Y_BitMin;
                             }
                             else
                             {
@@ -815,7 +815,7 @@ namespace JalnoNia
                         {
                             if (middleTmpY < 0)
                             {
-                                Y_Value = (int)Y_BitMax;
+                                Y_Value = Y_BitMax;
                             }
                             else
                             {
