@@ -677,8 +677,6 @@ namespace JalnoNia
                 //Gör sa att markerns position flyttar sig till mitten
                 cMarker.Top = Convert.ToInt32(this.Height / 2 - cMarker.Height / 2);
                 cMarker.Left = Convert.ToInt32(this.Width / 2 - cMarker.Width / 2);
-                int xValueMittenAvMarker = Convert.ToInt32(cMarker.Left + (cMarker.Width / 2));
-                int yValueMittenAvMarker = Convert.ToInt32(cMarker.Top + (cMarker.Height / 2));
 
 
                 X_Value = (X_BitMax + X_BitMin) / 2;
@@ -701,8 +699,6 @@ namespace JalnoNia
                 //Gör sa att markerns position flyttar sig till mitten
                 cMarker.Top = Convert.ToInt32(this.Height / 2 - cMarker.Height / 2);
                 cMarker.Left = Convert.ToInt32(this.Width / 2 - cMarker.Width / 2);
-                int xValueMittenAvMarker = Convert.ToInt32(cMarker.Left + (cMarker.Width / 2));
-                int yValueMittenAvMarker = Convert.ToInt32(cMarker.Top + (cMarker.Height / 2));
 
 
                 X_Value = (X_BitMax + X_BitMin) / 2;
