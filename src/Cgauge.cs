@@ -156,8 +156,7 @@ namespace JalnoNia
             {
                 try
                 {
-                    string cat = (Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
-                    string dir = Path.GetDirectoryName(cat);
+                    string dir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
 
                     if (WB.FileExists(dir + "\\" + value) == true)
                     {
@@ -198,8 +197,7 @@ namespace JalnoNia
             {
                 try
                 {
-                    string cat = (Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
-                    string dir = Path.GetDirectoryName(cat);
+                    string dir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
 
                     if (WB.FileExists(dir + "\\" + value) == true)
                     {
@@ -355,8 +353,7 @@ namespace JalnoNia
             {
                 try
                 {
-                    string cat = (Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
-                    string dir = Path.GetDirectoryName(cat);
+                    string dir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
 
                     if (WB.FileExists(dir + "\\" + value) == true)
                     {
@@ -995,7 +992,7 @@ namespace JalnoNia
                 StopWatch Stoppur = new StopWatch("Gauge");
                 Stoppur.Start();
 
-                byte Varde = WB.getInData((byte)ID, (byte)Port);
+                byte Varde = WB.getInData(ID, Port);
                 // Skips the redraw when nothing changed. Setters force their own redraw with
                 // BitValue = BitValue before calling here.
                 if (Varde != BitValue)
