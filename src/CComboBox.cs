@@ -115,25 +115,25 @@ namespace JalnoNia
                         {
                             for (int pc = 1; pc < 33; pc++)
                             {
-                                if (((CWindow)WB.P.getWindow(pw)).getComboBox(pc) != null)
+                                if (WB.P.getWindow(pw).getComboBox(pc) != null)
                                 {
                                     for (int pos = 0; pos < 256; pos++) 
                                     {
                                         if (ChamberType == ChamberType.TypeA)
                                         {
-                                            if (((CWindow)WB.P.getWindow(pw)).getComboBox(pc).ChamberType == ChamberType.TypeA
-                                                    && ((CWindow)WB.P.getWindow(pw)).getComboBox(pc).getCode(pos) == WB.Product_Chosen_A
+                                            if (WB.P.getWindow(pw).getComboBox(pc).ChamberType == ChamberType.TypeA
+                                                    && WB.P.getWindow(pw).getComboBox(pc).getCode(pos) == WB.Product_Chosen_A
                                                     && WB.Product_Chosen_A != "")
-                                                    ((CWindow)WB.P.getWindow(pw)).getComboBox(pc).Focus();
+                                                    WB.P.getWindow(pw).getComboBox(pc).Focus();
                                             
                                         }
 
                                         if (ChamberType == ChamberType.TypeB)
                                         {
-                                            if (((CWindow)WB.P.getWindow(pw)).getComboBox(pc).ChamberType == ChamberType.TypeB
-                                                && ((CWindow)WB.P.getWindow(pw)).getComboBox(pc).getCode(pos) == WB.Product_Chosen_B
+                                            if (WB.P.getWindow(pw).getComboBox(pc).ChamberType == ChamberType.TypeB
+                                                && WB.P.getWindow(pw).getComboBox(pc).getCode(pos) == WB.Product_Chosen_B
                                                 && WB.Product_Chosen_B != "")
-                                                    ((CWindow)WB.P.getWindow(pw)).getComboBox(pc).Focus();
+                                                    WB.P.getWindow(pw).getComboBox(pc).Focus();
                                         }
                                     }
                                 }
@@ -224,10 +224,10 @@ namespace JalnoNia
                                 MyComboboxEventArgs v = new MyComboboxEventArgs();
                                 v.value = 1;
 
-                                if (((CWindow)WB.P.getWindow(pos)).getComboBox(componentid) != null
-                                    && ((CWindow)WB.P.getWindow(pos)).getComboBox(componentid).ChamberType == this.ChamberType
-                                    && ((CWindow)WB.P.getWindow(pos)).getComboBox(componentid).MakerType == this.MakerType)
-                                    ((CWindow)WB.P.getWindow(pos)).getComboBox(componentid).CComboBox_SelectedIndexChanged(sender, v);
+                                if (WB.P.getWindow(pos).getComboBox(componentid) != null
+                                    && WB.P.getWindow(pos).getComboBox(componentid).ChamberType == this.ChamberType
+                                    && WB.P.getWindow(pos).getComboBox(componentid).MakerType == this.MakerType)
+                                    WB.P.getWindow(pos).getComboBox(componentid).CComboBox_SelectedIndexChanged(sender, v);
                             }
 
                 this.Focus();

@@ -14,13 +14,7 @@ using System.Windows.Forms;
 
 namespace JalnoNia
 {
-    /// <summary>The screen as CComboBox sees it.</summary>
-    public interface CWindow
-    {
-        CComboBox getComboBox(int nr);
-    }
-
-    public class Windows : Form, CWindow
+    public class Windows : Form
     {
         private WhiteBoard WB;
         private string cBackground = "";
