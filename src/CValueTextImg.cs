@@ -401,7 +401,7 @@ namespace JalnoNia
             {
                 try
                 {
-                    if (value == default(TDecimalSteg) || value == TDecimalSteg.TKommaTva || value == TDecimalSteg.TKommaFem)
+                    if (value == TDecimalSteg.TKommaEtt || value == TDecimalSteg.TKommaTva || value == TDecimalSteg.TKommaFem)
                     {
                         cDecimalSteg = value;
                     }
