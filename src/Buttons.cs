@@ -926,11 +926,11 @@ namespace JalnoNia
        }
 
         /// <summary>
-        /// A real touch passes e = 1. A value of 0 marks a press made in code by another group
+        /// A real touch passes touch = 1. A value of 0 marks a press made in code by another group
         /// member that is switching this button off; such a press does not scan the group again,
         /// which keeps the calls from recursing.
         /// </summary>
-        public void MouseDownFunction(int e)
+        public void MouseDownFunction(int touch)
         {
             try
             {
@@ -963,14 +963,14 @@ namespace JalnoNia
                         }
                         else                    //Aktiva knappar
                         {
-                            // A grouped button that is already on (Bild2) is framed only when e is
+                            // A grouped button that is already on (Bild2) is framed only when touch is
                             // 0. A touch on an active member therefore leaves it on, and
                             // MouseUpFunction switches it off only after a programmatic press.
                             if (this.Image == Bild1)
                             {
                                 Image = Bild1_Marked;
                             }
-                            else if (this.Image == Bild2 && e == 0)
+                            else if (this.Image == Bild2 && touch == 0)
                             {
                                 Image = Bild2_Marked;
                             }
@@ -993,7 +993,7 @@ namespace JalnoNia
                                                     if (WB.P.getWindow(i).getBtn(j).Image == WB.P.getWindow(i).getBtn(j).Bild2
                                                         || WB.P.getWindow(i).getBtn(j).Image == WB.P.getWindow(i).getBtn(j).Bild2_Marked)
                                                     {
-                                                        if (e != 0)
+                                                        if (touch != 0)
                                                         {
                                                             //Toggla knapp med mus "nere"
                                                             WB.P.getWindow(i).getBtn(j).MouseDownFunction(0);
