@@ -27,7 +27,7 @@ namespace JalnoNia
     public class Buttons : PictureBox
     {
         private string cName;
-        private BtnType cT;
+        private BtnType cButtonType;
         private bool cLocked;
         private GroupType cGroup;
         private string cImg;
@@ -322,17 +322,17 @@ namespace JalnoNia
         /// </summary>
         public BtnType ButtonType
         {
-            get { return cT; }
+            get { return cButtonType; }
             set
             {
                 try
                 {
-                    cT = value;
+                    cButtonType = value;
                     // Removing before adding keeps the subscription count at one no matter how
                     // often the type is reassigned; removing a handler that is not attached has no
                     // effect.
                     WB.COM.InDataChanged -= new EventInDataChanged(WB_InChanged);
-                    switch (cT)
+                    switch (cButtonType)
                     {
                         case BtnType.B_ANALYSE:
                             WB.setAktivaUt(NedtrycktID, false); break;
@@ -526,7 +526,7 @@ namespace JalnoNia
                 // Running the ButtonType setter again registers the new NedtrycktID with
                 // setAktivaUt, so ID and type can be set in either order.
                 cNedtrycktID = value;
-                ButtonType = cT;
+                ButtonType = cButtonType;
             }
         }
         public byte NedtrycktPort
