@@ -198,12 +198,12 @@ namespace JalnoNia
         /// </summary>
         private void COM_Online(object sender, EventArgs e)
         {
-            bool[] test2 = new bool[25];
+            bool[] nyIndataID = new bool[25];
             for (byte i = 0; i < 25; i++)
             {
-                test2[i] = true;
+                nyIndataID[i] = true;
             }
-            WB_InChanged(test2);
+            WB_InChanged(nyIndataID);
            
         }
 

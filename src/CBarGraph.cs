@@ -81,12 +81,12 @@ namespace JalnoNia
             // WB_InChanged does not read its array argument, so the 25 true flags only satisfy the
             // signature; the call makes the bar redraw from current data when the link comes
             // online.
-            bool[] tmpBool = new bool[25];
+            bool[] nyIndataID = new bool[25];
             for (byte k = 0; k < 25; k++)
             {
-                tmpBool[k] = true;
+                nyIndataID[k] = true;
             }
-            WB_InChanged(tmpBool);
+            WB_InChanged(nyIndataID);
         }
 
 	    /// <summary>
