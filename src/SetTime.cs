@@ -96,7 +96,7 @@ namespace JalnoNia
             // update cannot queue a second tick on top of the first.
             Update_time.Enabled = false;
 
-            string Sekunder;
+            string Klockslag;
             // One reading of the clock, so the fields belong to the same moment.
             System.DateTime Now = System.DateTime.Now;
 
@@ -104,29 +104,29 @@ namespace JalnoNia
             // Each field is zero-padded to two digits, e.g. 9:05:03 becomes 09:05:03, or 09:05
             // when seconds are hidden.
             if (Now.Hour < 10)
-                Sekunder = "0" + Now.Hour;
+                Klockslag = "0" + Now.Hour;
             else
-                Sekunder = Convert.ToString(Now.Hour);
+                Klockslag = Convert.ToString(Now.Hour);
 
 
-            Sekunder += ":";
+            Klockslag += ":";
 
             if (Now.Minute < 10)
-                Sekunder += "0" + Now.Minute;
+                Klockslag += "0" + Now.Minute;
             else
-                Sekunder += Now.Minute;
+                Klockslag += Now.Minute;
 
             if (VisaSekunder == true)
             {
-                Sekunder += ":";
+                Klockslag += ":";
 
                 if (Now.Second < 10)
-                    Sekunder += "0" + Now.Second;
+                    Klockslag += "0" + Now.Second;
                 else
-                    Sekunder += Now.Second;
+                    Klockslag += Now.Second;
             }
 
-            cText1.Text = Sekunder;
+            cText1.Text = Klockslag;
             Update_time.Enabled = true;
         }
 
