@@ -384,9 +384,9 @@ namespace JalnoNia
                                 break;
                 }
             }
-            catch (Exception y)
+            catch (Exception ex)
             {
-                WB.NotifyAboutError("BarGraphName.Img", y.Message);
+                WB.NotifyAboutError("BarGraphName.Img", ex.Message);
             }
         }
 
